@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum AdsIdKind
+{
+    MyAndroid = 0,
+    MyIOS,
+    HippoAndroid,
+    HippoIOS,
+    Test
+}

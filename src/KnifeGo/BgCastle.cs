@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace KnifeGo {
+	public class BgCastle : BgBase {	
+		public BgCastle() { }
+	}
+}

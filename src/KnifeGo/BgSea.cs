@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace KnifeGo {
+	public class BgSea : BgBase {
+		public List<Animator> lstAnis;
+
+		public BgSea() { }
+
+		void OnEnable() {
+			RandomSeaGrassAni();
+		}
+
+		public override void OnShakeSmall() {
+			RandomSeaGrassAni();
+			base.OnShakeSmall();
+		}
+
+		public override void OnShakeBig() {
+			RandomSeaGrassAni();
+			base.OnShakeBig();
+		}
+
+		void RandomSeaGrassAni() {
+			lstAnis.ForEach(delegate (Animator item) {
+				item.SetTrigger("RunAni" + Random.Range(0, 7));
+			});
+		}
+	}
+}

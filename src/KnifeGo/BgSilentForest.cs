@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace KnifeGo {
+	public class BgSilentForest : BgBase {
+		public BgSilentForest() { }
+	}
+
+}

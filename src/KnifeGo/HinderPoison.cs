@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace KnifeGo
+{
+    public class HinderPoison : HinderBase
+    {
+        public override void InitMe()
+        {
+            base.InitMe();
+        }
+    }
+}
