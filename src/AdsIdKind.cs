@@ -6,5 +6,7 @@ public enum AdsIdKind
     MyIOS,
     HippoAndroid,
     HippoIOS,
-    Test
+    Test,
+    Tornevel,
+    Hippo
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using KnifeGo.DBClass;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
@@ -1193,7 +1194,7 @@ namespace KnifeGo
 			}
 		}
 
-		public SoundPlayer PlaySnd(Transform parent, int idx, float ltime, float volume, float delay)
+		public SoundPlayer PlaySnd(Transform parent, int idx, float ltime, float volume, float delay = 0f)
 		{
 			if (clsSaveLoadManager.clsSaveData.bSoundOn)
 			{

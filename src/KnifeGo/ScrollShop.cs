@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine;
+using KnifeGo.DBClass;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
+using EnhancedUI;
 
 namespace KnifeGo {
     public class ScrollShop : MonoBehaviour, IEnhancedScrollerDelegate {
