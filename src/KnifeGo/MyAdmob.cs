@@ -72,10 +72,6 @@ namespace KnifeGo
                 OnMsgOut("RV Loaded");
                 clsADMgr.OnTraceEvent(ADsTraceUnitID.rw_x_loaded);
             };
-            clsRVAd.OnAdFailedToLoad += (sender, args) =>
-            {
-                OnMsgOut("RV Error: " + args.Message);
-            };
             clsRVAd.OnAdRewarded += (sender, args) =>
             {
                 bRVRewarded = true;
@@ -126,10 +122,6 @@ namespace KnifeGo
             {
                 OnMsgOut("Ins X Loaded");
                 clsADMgr.OnTraceEvent(ADsTraceUnitID.ins_x_loaded);
-            };
-            ad.OnAdFailedToLoad += (sender, args) =>
-            {
-                OnMsgOut(args.Message);
             };
             ad.OnAdClosed += (sender, args) =>
             {

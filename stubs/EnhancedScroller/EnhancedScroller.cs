@@ -39,7 +39,11 @@ namespace EnhancedUI.EnhancedScroller
         public Transform container;
         readonly List<EnhancedScrollerCellView> cells = new List<EnhancedScrollerCellView>();
 
-        public IEnhancedScrollerDelegate Delegate { get; set; }
+        IEnhancedScrollerDelegate scrollerDelegate;
+        bool reloadData;
+
+        /// <summary>Setting the delegate reloads the cells on the next update.</summary>
+        public IEnhancedScrollerDelegate Delegate { get => scrollerDelegate; set { scrollerDelegate = value; reloadData = true; } }
         public int NumberOfCells => Delegate == null ? 0 : Delegate.GetNumberOfCells(this);
 
         public EnhancedScrollerCellView GetCellView(EnhancedScrollerCellView cellPrefab)
@@ -50,8 +54,14 @@ namespace EnhancedUI.EnhancedScroller
             return cell;
         }
 
+        void Update()
+        {
+            if (reloadData) ReloadData();
+        }
+
         public void ReloadData()
         {
+            reloadData = false;
             foreach (var c in cells) if (c != null) { c.transform.SetParent(null); Destroy(c.gameObject); }
             cells.Clear();
             if (Delegate == null) return;

@@ -36,7 +36,7 @@ namespace Facebook.Unity
     public static class FB
     {
         static int posts;
-        public static bool IsInitialized { get; private set; }
+        public static bool IsInitialized { get; internal set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)

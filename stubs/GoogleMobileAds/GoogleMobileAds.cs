@@ -18,11 +18,6 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
-
     public class Reward : EventArgs
     {
         public string Type { get; set; }
@@ -34,7 +29,6 @@ namespace GoogleMobileAds.Api
         readonly string adUnitId;
         bool loaded, destroyed;
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
@@ -56,13 +50,12 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        static RewardBasedVideoAd instance;
+        internal static RewardBasedVideoAd instance;
         string adUnitId;
         bool loaded;
         public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
 

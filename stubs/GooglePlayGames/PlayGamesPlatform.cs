@@ -7,7 +7,7 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : LocalSocialPlatform
     {
-        static PlayGamesPlatform instance;
+        internal static PlayGamesPlatform instance;
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 

@@ -10,7 +10,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
     public class ProCamera2DShake
     {
-        static ProCamera2DShake instance;
+        internal static ProCamera2DShake instance;
         public static ProCamera2DShake Instance => instance ??= new ProCamera2DShake();
 
         public List<ShakePreset> ShakePresets = new List<ShakePreset> { new ShakePreset() };

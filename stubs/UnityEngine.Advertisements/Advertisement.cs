@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        static string gameId;
+        internal static string gameId;
         public static bool isInitialized => gameId != null;
 
         public static void Initialize(string id)

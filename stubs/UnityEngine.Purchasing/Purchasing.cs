@@ -50,9 +50,18 @@ namespace UnityEngine.Purchasing
         public PurchaseFailedEvent onPurchaseFailed = new PurchaseFailedEvent();
     }
 
+    /// <summary>A store button: a click buys its product; the outcome comes back through its events.</summary>
+    public class IAPButton : MonoBehaviour
+    {
+        public string productId;
+        public PurchaseEvent onPurchaseComplete = new PurchaseEvent();
+        public PurchaseFailedEvent onPurchaseFailed = new PurchaseFailedEvent();
+        public void PurchaseProduct() => CodelessIAPStoreListener.Instance.InitiatePurchase(productId);
+    }
+
     public class CodelessIAPStoreListener
     {
-        static CodelessIAPStoreListener instance;
+        internal static CodelessIAPStoreListener instance;
         readonly Dictionary<string, Product> products = new Dictionary<string, Product>();
 
         /// <summary>
@@ -83,6 +92,8 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(string productID)
         {
             var product = GetProduct(productID);
+            // the product's buttons hear the outcome; without one, the listeners do
+            var buttons = Object.FindObjectsOfType<IAPButton>().Where(b => b.productId == productID).ToArray();
             var listeners = Object.FindObjectsOfType<IAPListener>();
             if (product == null)
             {
@@ -94,6 +105,12 @@ namespace UnityEngine.Purchasing
             PlayerLoop.RunLater(() =>
             {
                 if (receipt != null) product.receipt = receipt;
+                foreach (var b in buttons)
+                {
+                    if (receipt == null) b.onPurchaseFailed.Invoke(product, PurchaseFailureReason.PaymentDeclined);
+                    else b.onPurchaseComplete.Invoke(product);
+                }
+                if (buttons.Length > 0) return;
                 foreach (var l in listeners)
                 {
                     if (receipt == null) l.onPurchaseFailed.Invoke(product, PurchaseFailureReason.PaymentDeclined);

@@ -14,7 +14,7 @@ namespace UnityEngine.SceneManagement
     {
         /// <summary>The scenes the game asked to load, in order.</summary>
         public static readonly List<string> Loaded = new List<string>();
-        static Scene active = new Scene { name = "Main", buildIndex = 0 };
+        internal static Scene active = new Scene { name = "Main", buildIndex = 0 };
 
         public static Scene GetActiveScene() => active;
         public static void LoadScene(string sceneName)

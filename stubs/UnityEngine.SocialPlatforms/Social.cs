@@ -66,7 +66,7 @@ namespace UnityEngine
 
     public static class Social
     {
-        static ISocialPlatform active;
+        internal static ISocialPlatform active;
         public static ISocialPlatform Active { get => active ??= new LocalSocialPlatform(); set => active = value; }
         public static ILocalUser localUser => Active.localUser;
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);

@@ -16,7 +16,12 @@ namespace UnityEngine
         static int nextId;
         readonly int instanceId = ++nextId;
 
-        public string name { get => m_Name; set => m_Name = value; }
+        /// <summary>A component's name is its object's name.</summary>
+        public string name
+        {
+            get => this is Component c && c.gameObject_ != null ? c.gameObject_.name : m_Name;
+            set { if (this is Component c && c.gameObject_ != null) c.gameObject_.name = value; else m_Name = value; }
+        }
         public int GetInstanceID() => instanceId;
 
         public static bool operator ==(Object x, Object y)
@@ -112,6 +117,7 @@ namespace UnityEngine
         {
             if (type == typeof(RectTransform))
             {
+                if (transform is RectTransform existing) return existing;
                 // a UI object: its Transform becomes a RectTransform
                 var old = transform;
                 var rt = new RectTransform();

@@ -138,6 +138,9 @@ namespace UnityEngine
                 b.torque = 0;
             }
 
+            foreach (var b3 in objects.SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic))
+                b3.transform.position += b3.velocity * dt;
+
             var colliders = objects.SelectMany(g => g.components).OfType<Collider2D>().ToList();
             float smallest = colliders.Count == 0 ? 0.1f : Math.Max(0.02f, colliders.Min(c => c.WorldRadius));
             float fastest = bodies.Count == 0 ? 0 : bodies.Max(b => b.velocity.magnitude * dt);

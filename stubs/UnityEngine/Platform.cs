@@ -109,7 +109,7 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static int VibrateCount { get; private set; }
+        public static int VibrateCount { get; internal set; }
         public static void Vibrate() { VibrateCount++; Console.WriteLine("[vibrate]"); }
     }
 
@@ -157,10 +157,29 @@ namespace UnityEngine
                     if (File.Exists(f)) return (T)(Object)new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(path) };
                 }
             }
-            // art is absent
+            if (typeof(T) == typeof(Sprite))
+            {
+                string name = Path.GetFileName(path);
+                if (Atlas(Path.GetDirectoryName(path)).Contains(name)) return (T)(Object)Sprite.Create(name);
+            }
+            // other art is absent
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => Array.Empty<T>();
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            if (typeof(T) == typeof(Sprite)) return Atlas(path).Select(n => (T)(Object)Sprite.Create(n)).ToArray();
+            return Array.Empty<T>();
+        }
+
+        /// <summary>
+        /// A placeholder atlas: Resources/&lt;path&gt;.txt lists the names of its blank sprites, one a line.
+        /// </summary>
+        static string[] Atlas(string path)
+        {
+            string f = Path.Combine(Root, path + ".txt");
+            return File.Exists(f) ? File.ReadAllLines(f).Where(l => l.Length > 0).ToArray() : Array.Empty<string>();
+        }
         public static void UnloadAsset(Object asset) { }
     }
 

@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             Loading = false;
             var active = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
-            foreach (var b in active) AwakeOnce(b);
+            foreach (var b in active) if (b.gameObject.activeInHierarchy) AwakeOnce(b);
             foreach (var b in active) if (b.isActiveAndEnabled && !b.onEnabled) Enable(b);
         }
 
