@@ -80,8 +80,13 @@ namespace KnifeGo.Example
             }
         }
 
+        /// <summary>The buttons a tap can reach: those of the top dialog when one covers the screen.</summary>
         IEnumerable<Button> Clickable()
-            => Scene.Canvas.GetComponentsInChildren<Button>().Where(b => b.isActiveAndEnabled && b.interactable);
+        {
+            var top = Scene.Canvas.GetComponentsInChildren<Transform>().LastOrDefault(t => Scene.Modals.Contains(t.gameObject));
+            var root = top != null ? top : Scene.Canvas;
+            return root.GetComponentsInChildren<Button>().Where(b => b.isActiveAndEnabled && b.interactable);
+        }
 
         /// <summary>The shown panels, each active text and picture, and each clickable button.</summary>
         public string Screen()

@@ -21,6 +21,8 @@ namespace KnifeGo.Example
         public Transform World;
         /// <summary>The panels and dialogs, in the order the screen lists them.</summary>
         public readonly List<GameObject> Panels = new List<GameObject>();
+        /// <summary>The dialogs that cover the screen: while one is up, only its own buttons can be tapped.</summary>
+        public readonly List<GameObject> Modals = new List<GameObject>();
 
         UIManager ui;
         Transform canvas;
@@ -130,7 +132,7 @@ namespace KnifeGo.Example
             // the target and the knife spawn
             var tk = Go("TargetAndKnife", world, false);
             ui.TargetAndKnife = tk;
-            var target = At(Go("Target", tk.transform), 0, 2f);
+            var target = Go("Target", tk.transform);
             var circleObj = Go("Circle", target.transform);
             circleObj.AddComponent<SpriteRenderer>();
             circleObj.AddComponent<CircleCollider2D>().radius = 1.4f;
@@ -180,7 +182,7 @@ namespace KnifeGo.Example
             Layer(bump, "Skill");
             Game.GetComponent<SkillManager>().lstSkills = new List<SkillBase> { bumpSkill };
 
-            knifeSpawn = At(Go("KnifeSpawn", tk.transform), 0, -4f).transform;
+            knifeSpawn = At(Go("KnifeSpawn", tk.transform), 0, -5f).transform;
 
             ui.CurKnife = At(Go("CurKnife", world, false), 0, 1f);
             Game.lstSptCurKnives = new List<SpriteRenderer> { ui.CurKnife.AddComponent<SpriteRenderer>() };
@@ -258,10 +260,18 @@ namespace KnifeGo.Example
                 Hinder<HinderCoin1>(3, "coin"), Hinder<HinderGrenade>(4, "grenade"), Hinder<HinderSnow>(5, "snow"),
             };
             var grenade = (HinderGrenade)hinderLib.lstPreHinder[4];
+            // the blast: for half a second it reaches every knife in the target
             grenade.preExplosions = Many(2, i =>
             {
                 var e = Go("GrenadeExplosion" + i, null);
                 e.AddComponent<SpriteRenderer>().sprite = Art("explosion_" + i);
+                e.AddComponent<CircleCollider2D>().radius = 2.2f;
+                e.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                var main = e.AddComponent<ParticleSystem>().main;
+                main.playOnAwake = true;
+                main.duration = 0.5f;
+                main.stopAction = ParticleSystemStopAction.Destroy;
+                Layer(e, "Skill");
                 return Prefab(e);
             });
             Game.clsHinderLib = hinderLib;
@@ -809,6 +819,10 @@ namespace KnifeGo.Example
             Panels.AddRange(ui.lstUis.Select(p => p.gameObject));
             Panels.AddRange(new[] { game.objUIContinue, logo.gameObject, dlg.gameObject, reward.gameObject, rating.gameObject, got.gameObject,
                 bossDefeated.gameObject, daily.gameObject, vip.gameObject, unlock.gameObject, admin.gameObject });
+            Modals.AddRange(new[] { game.objUIContinue, reward.gameObject, rating.gameObject, got.gameObject, bossDefeated.gameObject,
+                daily.gameObject, vip.gameObject, unlock.gameObject, dlg.gameObject });
+            // the confirm dialog stands above every other
+            dlg.transform.SetAsLastSibling();
             ui.clsUIBossDefeated = bossDefeated;
             ui.lstClickCoinBtnDeny = new List<GameObject> { got.gameObject, unlock.gameObject, game.objUIContinue };
         }

@@ -61,6 +61,8 @@ namespace UnityEngine
 
             var gos = clone.transform.SelfAndDescendants().Select(t => t.gameObject).ToList();
             foreach (var go in gos) PlayerLoop.Register(go);
+            foreach (var ps in gos.Where(x => x.activeInHierarchy).SelectMany(x => x.components).OfType<ParticleSystem>())
+                if (ps.PlaysOnAwake) ps.Play();
             if (!PlayerLoop.Loading)
             {
                 var behaviours = gos.Where(x => x.activeInHierarchy).SelectMany(x => x.components).OfType<MonoBehaviour>().ToList();

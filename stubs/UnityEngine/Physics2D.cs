@@ -157,11 +157,12 @@ namespace UnityEngine
                     if ((b.constraints & RigidbodyConstraints2D.FreezeRotation) == 0)
                         b.transform.Rotate(0, 0, b.angularVelocity * dt / steps, Space.World);
                 }
-                Contacts(colliders);
+                // as in the engine, contacts are told at the end of a step: the rest of the step is not moved
+                if (Contacts(colliders)) break;
             }
         }
 
-        static void Contacts(List<Collider2D> colliders)
+        static bool Contacts(List<Collider2D> colliders)
         {
             var live = colliders.Where(c => Live(c) && c.enabled).ToList();
             touching.RemoveWhere(p => !live.Contains(p.Item1) || !live.Contains(p.Item2) || !Overlap(p.Item1, p.Item2));
@@ -185,6 +186,7 @@ namespace UnityEngine
                 if (ra != null && ra.gameObject != a.gameObject) Tell(ra.gameObject, b);
                 if (rb != null && rb.gameObject != b.gameObject) Tell(rb.gameObject, a);
             }
+            return enters.Count > 0;
         }
 
         static bool Overlap(Collider2D a, Collider2D b)

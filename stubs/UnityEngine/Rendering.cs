@@ -127,6 +127,8 @@ namespace UnityEngine
         }
     }
 
+    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
+
     public class ParticleSystem : Component
     {
         public struct MainModule
@@ -134,17 +136,29 @@ namespace UnityEngine
             internal ParticleSystem ps;
             public Color startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
             public float simulationSpeed { get => ps.m_SimulationSpeed; set => ps.m_SimulationSpeed = value; }
+            public float duration { get => ps.m_Duration; set => ps.m_Duration = value; }
+            public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
+            public ParticleSystemStopAction stopAction { get => ps.m_StopAction; set => ps.m_StopAction = value; }
         }
 
         [SerializeField] Color m_StartColor = Color.white;
         [SerializeField] float m_SimulationSpeed = 1f;
+        [SerializeField] float m_Duration = 1f;
+        [SerializeField] bool m_PlayOnAwake;
+        [SerializeField] ParticleSystemStopAction m_StopAction;
+        internal bool PlaysOnAwake => m_PlayOnAwake;
         /// <summary>Particles emitted so far (nothing is drawn).</summary>
         public int EmittedCount { get; private set; }
         public bool isPlaying { get; private set; }
 
         public MainModule main => new MainModule { ps = this };
         public void Emit(int count) { EmittedCount += count; }
-        public void Play() { isPlaying = true; }
+        /// <summary>Plays for its duration; with the Destroy stop action its object is then removed.</summary>
+        public void Play()
+        {
+            isPlaying = true;
+            if (m_StopAction == ParticleSystemStopAction.Destroy) Destroy(gameObject, m_Duration);
+        }
         public void Stop() { isPlaying = false; }
         public void Clear() { }
     }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using KnifeGo.Example;
 using Xunit;
 
@@ -33,6 +35,59 @@ namespace KnifeGo.Tests
         public string Screen => Player.Screen();
 
         public void Click(string name) => Assert.True(Player.Click(name), "no clickable " + name + " on\n" + Screen);
+
+        /// <summary>
+        /// Throws the knife in hand as a careful player does: when the knife is ready and nothing
+        /// stands at the bottom of the target; then lets it fly.
+        /// </summary>
+        public void Throw()
+        {
+            var gm = GameManager.Inst;
+            var circle = gm.clsCircleSpin.transform;
+            float before = circle.eulerAngles.z;
+            for (int i = 0; i < 900; i++)
+            {
+                Player.Wait(PlayerLoop.FrameTime);
+                float now = circle.eulerAngles.z;
+                // how far the target turns in a tenth of a second: the knife arrives within that
+                float turn = Mathf.DeltaAngle(before, now) * 0.1f / PlayerLoop.FrameTime;
+                before = now;
+                if (Ready(gm) && BottomClear(circle, turn * 0.3f) && BottomClear(circle, turn * 0.6f) && BottomClear(circle, turn * 0.9f))
+                {
+                    break;
+                }
+            }
+            Click("HitArea");
+            Player.Wait(0.3f);
+        }
+
+        static bool Ready(GameManager gm) => gm.transKnifeSpawn.GetComponentInChildren<Knife>() != null;
+
+        static bool BottomClear(Transform circle, float turn)
+        {
+            foreach (var t in circle.Find("Knives").GetComponentsInChildren<Knife>().Select(k => k.transform)
+                .Concat(circle.Find("Apples").GetComponentsInChildren<HinderBase>().Select(h => h.transform)))
+            {
+                var d = Quaternion.AngleAxis(turn, Vector3.forward) * (t.position - circle.position).normalized;
+                if (Vector3.Dot(d, Vector3.down) > Mathf.Cos(20f * Mathf.Deg2Rad))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Throws until the stage in hand is cleared.</summary>
+        public void ClearStage()
+        {
+            int stage = GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage;
+            for (int i = 0; i < 40 && GameManager.Inst.clsUIGame.GetHP() > 0; i++)
+            {
+                Throw();
+            }
+            Assert.Equal(0, GameManager.Inst.clsUIGame.GetHP());
+            Assert.Equal(stage, GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage);
+        }
 
         public void Dispose()
         {

@@ -1,0 +1,130 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace KnifeGo.Tests
+{
+    public class ClassicPlayTests
+    {
+        static GameManager Gm => GameManager.Inst;
+
+        static Device Playing()
+        {
+            var device = new Device();
+            device.Launch();
+            device.Click("Play");
+            device.Player.Wait(1.5f);
+            return device;
+        }
+
+        [Fact]
+        public void PlayStartsStageOneAndEachThrownKnifeSticksInTheTurningTarget()
+        {
+            using var device = Playing();
+            string screen = device.Screen;
+            Assert.Contains("panels: Game", screen);
+            Assert.Contains("Game/Stage: STAGE 1", screen);
+            Assert.Contains("Game/Score: 0", screen);
+            Assert.Contains("[Hearts/heart(Clone)] heart (show x3)", screen);
+            Assert.True(Gm.nBossID >= 10000);
+            int knives = Gm.clsUIGame.GetHP();
+            Assert.Contains("KnivesLeft/Count: " + knives + "/" + knives, screen);
+
+            device.Throw();
+            device.Player.Wait(1f);
+            screen = device.Screen;
+            Assert.Contains("KnivesLeft/Count: " + (knives - 1) + "/" + knives, screen);
+            Assert.Contains("Game/Score: 1", screen);
+            Assert.Contains("1 knives stuck", screen);
+            var stuck = Gm.transKnivesOnTarget.GetComponentInChildren<Knife>();
+            var before = stuck.transform.position;
+            device.Player.Wait(0.5f);
+            Assert.NotEqual(before, stuck.transform.position);
+        }
+
+        [Fact]
+        public void ClearingAStageSavesTheBestAndStartsTheNextAfterTheUnlockedKnifesPopup()
+        {
+            using var device = Playing();
+            device.ClearStage();
+            device.Player.Wait(0.2f);
+            Assert.Equal(1, Gm.clsSaveLoadManager.clsSaveData.nMaxStage);
+            Assert.True(Gm.clsSaveLoadManager.clsSaveData.nMaxScore > 0);
+            Assert.Empty(Gm.transKnivesOnTarget.GetComponentsInChildren<Knife>());
+            device.Player.Wait(Gm.gameOverUIDelay);
+            Assert.Contains("Game/Stage: STAGE 2", device.Screen);
+
+            device.ClearStage();
+            device.Player.Wait(Gm.gameOverUIDelay + 0.2f);
+            string screen = device.Screen;
+            Assert.Contains("panels: Game, WeaponUnlock", screen);
+            Assert.Contains("Info: Hunter Knife", screen);
+            Assert.Contains("Game/Stage: STAGE 2", screen);
+            device.Click("WeaponUnlock/Use");
+            Assert.Equal(19, Gm.clsSaveLoadManager.clsSaveData.nCurKnifeID);
+            Assert.Contains("panels: Game, Rating", device.Screen);
+            device.Click("Rating/NoThanks");
+            device.Player.Wait(0.5f);
+            Assert.Contains("Game/Stage: STAGE 3", device.Screen);
+            Assert.Equal(19, Gm.transKnifeSpawn.GetComponentInChildren<Knife>().nID);
+        }
+
+        [Fact]
+        public void TheFifthStageBringsTheBossWhoseDefeatOffersHeartsForTheNextStage()
+        {
+            using var device = new Device();
+            device.Launch();
+            Gm.clsUIManager.OnShowUIGame(Gm.clsDBTabs.GetClassicBossRandomID(), 4);
+            device.Player.Wait(1.5f);
+            device.ClearStage();
+            device.Player.Wait(Gm.gameOverUIDelay + 0.2f);
+            device.Click("WeaponUnlock/Use");
+            device.Click("Rating/NoThanks");
+            device.Player.Wait(0.3f);
+            Assert.Contains("Game/Stage: STAGE 5", device.Screen);
+            Assert.Equal("In", Gm.clsEmitKnives.GetComponent<Animator>().CurrentState);
+            device.Player.Wait(2f);
+            var boss = Gm.clsCircleSpin.GetComponent<SpriteRenderer>().sprite;
+            Assert.Equal("boss_" + Gm.nBossID, boss.name);
+
+            device.ClearStage();
+            device.Player.Wait(Gm.gameOverUIDelay + 1f);
+            string screen = device.Screen;
+            Assert.Contains("BossDefeated", screen);
+            Assert.True(screen.Contains("buttons: AdHeart | Next"), screen);
+            Assert.Equal("1", Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"]);
+
+            device.Click("AdHeart");
+            device.Player.Wait(0.5f);
+            Assert.Contains("[Hearts/heart(Clone)] heart (show x4)", device.Screen);
+            Assert.Contains("buttons: Next", device.Screen);
+            device.Click("BossDefeated/Next");
+            device.Player.Wait(1.5f);
+            screen = device.Screen;
+            Assert.Contains("Game/Stage: STAGE 6", screen);
+            Assert.Contains("heart (show x4)", screen);
+            Assert.DoesNotContain("BossDefeated", screen);
+        }
+
+        [Fact]
+        public void BossDefeatedOffersAreGreyedByApplesAndFullHeartsAndTheTreasurePaysEveryTwentiethBoss()
+        {
+            using var device = Playing();
+            var offers = Gm.clsUIBossDefeated;
+            Gm.AddApple(120);
+            Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"] = "19";
+            offers.ShowMe();
+            device.Player.Wait(1f);
+            Assert.Equal(new[] { false, true, false, true }, offers.lstBtns.Select(b => b.interactable));
+            device.Player.Wait(3f);
+            int apples = Gm.clsSaveLoadManager.clsSaveData.nApple;
+            Assert.InRange(apples, 120 + offers.nMinReward, 120 + offers.nMaxReward);
+            Assert.Equal("0", Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"]);
+            Assert.Contains("Treasure/Reward: +" + (apples - 120), device.Screen);
+
+            device.Click("OneHeart");
+            Assert.Equal(apples - offers.lstFee[1], Gm.clsSaveLoadManager.clsSaveData.nApple);
+            Assert.All(offers.lstBtns, b => Assert.False(b.interactable));
+        }
+    }
+}
