@@ -37,8 +37,8 @@ namespace KnifeGo.Tests
         public void Click(string name) => Assert.True(Player.Click(name), "no clickable " + name + " on\n" + Screen);
 
         /// <summary>
-        /// Throws the knife in hand as a careful player does: when the knife is ready and nothing
-        /// stands at the bottom of the target; then lets it fly.
+        /// Throws the knife in hand as a careful player does: when the knife is ready and no knife
+        /// or harmful hinder stands at the bottom of the target; then lets it fly.
         /// </summary>
         public void Throw()
         {
@@ -61,15 +61,43 @@ namespace KnifeGo.Tests
             Player.Wait(0.3f);
         }
 
+        /// <summary>Throws the knife in hand so that it meets what is on the target at t.</summary>
+        public void ThrowAt(Transform t)
+        {
+            var gm = GameManager.Inst;
+            var circle = gm.clsCircleSpin.transform;
+            float before = circle.eulerAngles.z;
+            for (int i = 0; i < 900; i++)
+            {
+                Player.Wait(PlayerLoop.FrameTime);
+                float now = circle.eulerAngles.z;
+                float turn = Mathf.DeltaAngle(before, now) * 0.08f / PlayerLoop.FrameTime;
+                before = now;
+                if (Ready(gm) && Vector3.Dot(Direction(circle, t, turn), Vector3.down) > Mathf.Cos(4f * Mathf.Deg2Rad))
+                {
+                    break;
+                }
+            }
+            Click("HitArea");
+            Player.Wait(0.2f);
+        }
+
+        /// <summary>Where t stands seen from the target's centre, once the target has turned on by turn degrees.</summary>
+        static Vector3 Direction(Transform circle, Transform t, float turn)
+        {
+            var d = t.position - circle.position;
+            d.z = 0f;
+            return Quaternion.AngleAxis(turn, Vector3.forward) * d.normalized;
+        }
+
         static bool Ready(GameManager gm) => gm.transKnifeSpawn.GetComponentInChildren<Knife>() != null;
 
         static bool BottomClear(Transform circle, float turn)
         {
             foreach (var t in circle.Find("Knives").GetComponentsInChildren<Knife>().Select(k => k.transform)
-                .Concat(circle.Find("Apples").GetComponentsInChildren<HinderBase>().Select(h => h.transform)))
+                .Concat(circle.Find("Apples").GetComponentsInChildren<HinderBase>().Where(h => !(h is HinderApple || h is HinderCoin1)).Select(h => h.transform)))
             {
-                var d = Quaternion.AngleAxis(turn, Vector3.forward) * (t.position - circle.position).normalized;
-                if (Vector3.Dot(d, Vector3.down) > Mathf.Cos(20f * Mathf.Deg2Rad))
+                if (Vector3.Dot(Direction(circle, t, turn), Vector3.down) > Mathf.Cos(20f * Mathf.Deg2Rad))
                 {
                     return false;
                 }
