@@ -40,7 +40,7 @@ namespace AudienceNetwork
         {
             if (!IsValid()) return false;
             loaded = false;
-            Console.WriteLine("[ad] Audience Network interstitial " + PlacementId);
+            Stubs.SdkLog.Write("AudienceNetwork", "interstitial " + PlacementId);
             InterstitialAdWillLogImpression?.Invoke();
             PlayerLoop.RunLater(() => interstitialAdDidClose?.Invoke(), 0f);
             return true;
@@ -72,7 +72,7 @@ namespace AudienceNetwork
         {
             if (!IsValid()) return false;
             loaded = false;
-            Console.WriteLine("[ad] Audience Network rewarded video " + PlacementId + " plays to its end");
+            Stubs.SdkLog.Write("AudienceNetwork", "rewarded video " + PlacementId + " plays to its end");
             RewardedVideoAdWillLogImpression?.Invoke();
             PlayerLoop.RunLater(() =>
             {

@@ -42,7 +42,7 @@ namespace GoogleMobileAds.Api
         {
             if (!IsLoaded()) return;
             loaded = false;
-            Console.WriteLine("[ad] AdMob interstitial " + adUnitId);
+            Stubs.SdkLog.Write("AdMob", "interstitial " + adUnitId);
             PlayerLoop.RunLater(() => OnAdClosed?.Invoke(this, EventArgs.Empty), 0f);
         }
         public void Destroy() { destroyed = true; loaded = false; }
@@ -69,7 +69,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            Console.WriteLine("[ad] AdMob rewarded video " + adUnitId + " plays to its end");
+            Stubs.SdkLog.Write("AdMob", "rewarded video " + adUnitId + " plays to its end");
             PlayerLoop.RunLater(() =>
             {
                 OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });

@@ -28,7 +28,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions options)
         {
             if (!IsReady(placementId)) { options?.resultCallback?.Invoke(ShowResult.Failed); return; }
-            Console.WriteLine("[ad] Unity Ads video " + placementId + " plays to its end");
+            Stubs.SdkLog.Write("UnityAds", "video " + placementId + " plays to its end");
             PlayerLoop.RunLater(() => options?.resultCallback?.Invoke(ShowResult.Finished), 0f);
         }
     }

@@ -126,5 +126,108 @@ namespace KnifeGo.Tests
             Assert.Equal(apples - offers.lstFee[1], Gm.clsSaveLoadManager.clsSaveData.nApple);
             Assert.All(offers.lstBtns, b => Assert.False(b.interactable));
         }
+
+        static int Hearts => Gm.clsSaveLoadManager.clsSaveData.nHeart;
+
+        /// <summary>Sticks one knife, then throws at it until the last heart is gone.</summary>
+        static void LoseAllHearts(Device device)
+        {
+            device.Throw();
+            var stuck = Gm.transKnivesOnTarget.GetComponentsInChildren<Knife>().Last();
+            for (int i = 0; i < 10 && Hearts > 0; i++)
+            {
+                device.ThrowAt(stuck.transform);
+            }
+        }
+
+        [Fact]
+        public void LosingTheLastHeartOffersToContinueForAnAdWhichGivesTheHeartsBack()
+        {
+            using var device = Playing();
+            LoseAllHearts(device);
+            string screen = device.Screen;
+            Assert.Contains("panels: Game, Continue", screen);
+            Assert.Contains("buttons: WatchAd | NoThanks", screen);
+
+            device.Click("WatchAd");
+            device.Player.Wait(0.5f);
+            screen = device.Screen;
+            Assert.DoesNotContain("Continue", screen);
+            Assert.Equal(Gm.clsSaveLoadManager.clsSaveData.nMaxHeart, Hearts);
+            Assert.Contains("heart (show x3)", screen);
+            Assert.NotNull(Gm.transKnifeSpawn.GetComponentInChildren<Knife>());
+        }
+
+        [Fact]
+        public void WithoutTheAdTheLostScreenShowsTheRunAndItsButtonsLeadOn()
+        {
+            using var device = Playing();
+            LoseAllHearts(device);
+            int score = Gm.clsSaveLoadManager.clsSaveData.nScore;
+            device.Player.Wait(9.5f);
+            string screen = device.Screen;
+            Assert.Contains("panels: PlayLost", screen);
+            Assert.Contains("TopBar/Score: SCORE " + score, screen);
+            Assert.Contains("TopBar/Stage: STAGE 1", screen);
+            Assert.Contains("TopBar/Beat: BEAT 0% PLAYER", screen);
+            Assert.Equal("0," + System.DateTime.MinValue + ",10000,0", Gm.clsSaveLoadManager.clsSaveData.dicMisc["ClassicSkipData"]);
+
+            device.Click("Retry");
+            device.Player.Wait(1f);
+            Assert.Contains("Game/Stage: STAGE 1", device.Screen);
+            Assert.Contains("Game/Score: 0", device.Screen);
+        }
+
+        [Fact]
+        public void LosingPastTheSkipStageSavesTheSkipPointAndLeavingTheLostScreenShowsAnInterstitial()
+        {
+            using var device = new Device();
+            device.Launch();
+            Gm.clsUIManager.OnShowUIGame(10003, 22);
+            device.Player.Wait(1f);
+            LoseAllHearts(device);
+            device.Click("NoThanks");
+            string[] skip = Gm.clsSaveLoadManager.clsSaveData.dicMisc["ClassicSkipData"].Split(',');
+            Assert.Equal(new[] { "0", "10003", "21" }, new[] { skip[0], skip[2], skip[3] });
+
+            // interstitials come at least 30 s after the last, and the game has just started
+            System.Threading.Thread.Sleep(31000);
+            device.Click("Home");
+            device.Player.Wait(0.5f);
+            Assert.Contains("panels: Main", device.Screen);
+            Assert.Single(Stubs.SdkLog.Lines, l => l.Contains("interstitial"));
+        }
+
+        [Fact]
+        public void HomeAndShopInAGameAskFirst()
+        {
+            using var device = Playing();
+            device.Click("Game/Home");
+            Assert.Contains("Dialog/Comment: Leave this game and go home?", device.Screen);
+            device.Click("No");
+            Assert.DoesNotContain("Dialog", device.Screen);
+            device.Throw();
+            Assert.Single(Gm.transKnivesOnTarget.GetComponentsInChildren<Knife>());
+
+            device.Click("Game/Shop");
+            Assert.Contains("Dialog/Comment: Leave this game and open the shop?", device.Screen);
+            device.Click("Yes");
+            device.Player.Wait(1f);
+            Assert.Contains("panels: Shop", device.Screen);
+        }
+
+        [Fact]
+        public void AnAdFillsTheHeartsDuringPlayWhenTheyAreNotFull()
+        {
+            using var device = Playing();
+            Assert.DoesNotContain("AdsHearts", device.Screen);
+            device.Throw();
+            device.ThrowAt(Gm.transKnivesOnTarget.GetComponentInChildren<Knife>().transform);
+            Assert.Equal(2, Hearts);
+            device.Click("AdsHearts");
+            device.Player.Wait(0.5f);
+            Assert.Equal(3, Hearts);
+            Assert.DoesNotContain("AdsHearts", device.Screen);
+        }
     }
 }

@@ -34,20 +34,21 @@ namespace KnifeGo.Tests
             device.Launch();
             device.Click("Play");
             device.Player.Wait(2f);
-            device.Click("HitArea");
+            device.Throw();
             device.Player.Wait(1.5f);
             device.Click("Game/Home");
             device.Click("Dialog/Buttons/Yes");
             GameManager.Inst.AddApple(150);
             GameManager.Inst.ChgKnifeFromWeaponUnlock(3);
             int score = GameManager.Inst.clsSaveLoadManager.clsSaveData.nScore;
-            Assert.True(score > 0);
+            int apples = GameManager.Inst.clsSaveLoadManager.clsSaveData.nApple;
+            Assert.True(score > 0 && apples >= 150);
             device.Player.Run("quit");
 
             device.Launch();
             string screen = device.Screen;
             Assert.Contains("StageNScore: STAGE 1 - SCORE " + score, screen);
-            Assert.Contains("TopBar/Apples: 150", screen);
+            Assert.Contains("TopBar/Apples: " + apples, screen);
             Assert.Contains("[Knife/CurKnife] knife_3", screen);
         }
 
