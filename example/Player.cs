@@ -128,7 +128,10 @@ namespace KnifeGo.Example
             var hinders = circle.transApples.GetComponentsInChildren<HinderBase>()
                 .GroupBy(h => h.GetType().Name.Replace("Hinder", string.Empty).ToLowerInvariant())
                 .Select(g => g.Key + " x" + g.Count());
-            string s = "turned " + Mathf.RoundToInt(circle.transform.eulerAngles.z) + "°, " + knives + " knives stuck";
+            var face = circle.GetComponent<SpriteRenderer>();
+            var avatar = circle.lstBossAvatars.FirstOrDefault(a => a.gameObject.activeSelf);
+            string shown = face.enabled ? face.sprite?.name : avatar?.name;
+            string s = shown + ", turned " + Mathf.RoundToInt(circle.transform.eulerAngles.z) + "°, " + knives + " knives stuck";
             string h = string.Join(", ", hinders);
             return h.Length > 0 ? s + ", " + h : s;
         }

@@ -441,7 +441,7 @@ namespace KnifeGo.Example
             Game.txtStage = Label("Stage", g);
             Game.txtTrunkHP = Label("TrunkHP", g, "", false);
             Game.clsStageProgress = Add<StageProgress>("StageProgress", g);
-            Game.clsStageProgress.stageNodes = Many(5, i => Add<Image>("Node" + i, Game.clsStageProgress.transform));
+            Game.clsStageProgress.stageNodes = Many(5, i => Add<Image>("Node", Game.clsStageProgress.transform));
             Game.clsStageProgress.colorPass = Rgb(1, 0.8f, 0);
             Game.clsUIGame = game;
         }
@@ -540,7 +540,7 @@ namespace KnifeGo.Example
         {
             return Many(5, i =>
             {
-                var star = Picture("Star" + i, parent, "star");
+                var star = Picture("Star", parent, "star");
                 return Anim(star.gameObject.AddComponent<Animator>(), "Empty", "OnEmpty", "Empty", "OnFilling", "Filled");
             });
         }
@@ -554,7 +554,7 @@ namespace KnifeGo.Example
             v.imgBossHead = Picture("Head", row.transform);
             Wire(v.imgBossHead.gameObject, v, "OnBtnBossClick");
             v.matCucoloris = new Material { name = "locked" };
-            v.lstStars = Many(5, i => Picture("Star" + i, row.transform));
+            v.lstStars = Many(5, i => Picture("Star", row.transform));
             v.sptFullStar = Art("star_full");
             v.sptEmptyStar = Art("star_empty");
             v.imgIconPlay = Picture("PlayIcon", row.transform, "icon_play");
@@ -745,7 +745,7 @@ namespace KnifeGo.Example
             reward.objBtnBlack = Btn("Black", r, reward, "OnStart", false).gameObject;
             reward.objBtnHome = Btn("Home", r, reward, "OnHideMe").gameObject;
             reward.aniTomato = Anim(Add<Animator>("Apple", r), "Idle", "OnTouch", "Touch");
-            reward.lstLights = Many(10, i => Picture("Light" + i, r));
+            reward.lstLights = Many(10, i => Picture("Light", r));
             reward.lstColor = new List<Color> { Rgb(0.3f, 0.3f, 0.3f), Rgb(1, 1, 0.5f) };
             Game.clsUIReward = reward;
 

@@ -105,16 +105,21 @@ namespace KnifeGo.Tests
             return true;
         }
 
-        /// <summary>Throws until the stage in hand is cleared.</summary>
+        /// <summary>Once the stage can be played, throws until it is cleared.</summary>
         public void ClearStage()
         {
-            int stage = GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage;
-            for (int i = 0; i < 40 && GameManager.Inst.clsUIGame.GetHP() > 0; i++)
+            var gm = GameManager.Inst;
+            for (int i = 0; i < 600 && !(gm.clsUIGame.GetHP() > 0 && Ready(gm)); i++)
+            {
+                Player.Wait(PlayerLoop.FrameTime);
+            }
+            int stage = gm.clsSaveLoadManager.clsSaveData.nStage;
+            for (int i = 0; i < 40 && gm.clsUIGame.GetHP() > 0; i++)
             {
                 Throw();
             }
-            Assert.Equal(0, GameManager.Inst.clsUIGame.GetHP());
-            Assert.Equal(stage, GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage);
+            Assert.Equal(0, gm.clsUIGame.GetHP());
+            Assert.Equal(stage, gm.clsSaveLoadManager.clsSaveData.nStage);
         }
 
         public void Dispose()
