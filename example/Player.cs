@@ -147,6 +147,17 @@ namespace KnifeGo.Example
             return string.Join("/", names);
         }
 
-        static string Short(Transform t) => t.parent == null ? t.name : t.parent.name + "/" + t.name;
+        /// <summary>A short name: from the list row it is in ("[ShopRow] 2/Need/Apples"), else its parent's and its own.</summary>
+        static string Short(Transform t)
+        {
+            for (var row = t.parent; row != null; row = row.parent)
+            {
+                if (row.name.StartsWith("["))
+                {
+                    return Path(t).Substring(Path(row).Length - row.name.Length);
+                }
+            }
+            return t.parent == null ? t.name : t.parent.name + "/" + t.name;
+        }
     }
 }
