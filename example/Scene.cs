@@ -748,6 +748,8 @@ namespace KnifeGo.Example
             reward.lstLights = Many(10, i => Picture("Light", r));
             reward.lstColor = new List<Color> { Rgb(0.3f, 0.3f, 0.3f), Rgb(1, 1, 0.5f) };
             Game.clsUIReward = reward;
+            Game.clsDailyReward.clsUIReward = reward;
+            Game.clsTimeReward.clsUIReward = reward;
 
             var rating = Add<InGameRating>("Rating", dialogs, false);
             Label("Ask", rating.transform, "Enjoying the game? Rate it!");

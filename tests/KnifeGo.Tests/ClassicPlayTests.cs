@@ -77,7 +77,7 @@ namespace KnifeGo.Tests
             Gm.clsUIManager.OnShowUIGame(Gm.clsDBTabs.GetClassicBossRandomID(), 4);
             device.Player.Wait(1.5f);
             device.ClearStage();
-            device.Player.Wait(Gm.gameOverUIDelay + 0.2f);
+            device.WaitFor("panels: Game, WeaponUnlock");
             device.Click("WeaponUnlock/Use");
             device.Click("Rating/NoThanks");
             device.Player.Wait(0.3f);

@@ -15,6 +15,7 @@ namespace KnifeGo.Tests
     {
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "knifego-test-" + Guid.NewGuid().ToString("N"));
         public Player Player;
+        public int Seed = 1;
 
         public Device()
         {
@@ -27,12 +28,24 @@ namespace KnifeGo.Tests
         /// <summary>Starts the game and lets it reach the main menu.</summary>
         public Player Launch()
         {
+            // the same layouts every run
+            UnityEngine.Random.InitState(Seed);
             Player = Player.Launch();
             Player.Wait(2f);
             return Player;
         }
 
         public string Screen => Player.Screen();
+
+        /// <summary>Lets the game run until the screen shows text (at most 15 s).</summary>
+        public void WaitFor(string text)
+        {
+            for (int i = 0; i < 150 && !Screen.Contains(text); i++)
+            {
+                Player.Wait(0.1f);
+            }
+            Assert.Contains(text, Screen);
+        }
 
         public void Click(string name) => Assert.True(Player.Click(name), "no clickable " + name + " on\n" + Screen);
 
@@ -45,14 +58,14 @@ namespace KnifeGo.Tests
             var gm = GameManager.Inst;
             var circle = gm.clsCircleSpin.transform;
             float before = circle.eulerAngles.z;
-            for (int i = 0; i < 900; i++)
+            for (int i = 0; i < 1800; i++)
             {
                 Player.Wait(PlayerLoop.FrameTime);
                 float now = circle.eulerAngles.z;
                 // how far the target turns in a tenth of a second: the knife arrives within that
                 float turn = Mathf.DeltaAngle(before, now) * 0.1f / PlayerLoop.FrameTime;
                 before = now;
-                if (Ready(gm) && BottomClear(circle, turn * 0.3f) && BottomClear(circle, turn * 0.6f) && BottomClear(circle, turn * 0.9f))
+                if (Ready(gm) && new[] { 0f, 0.5f, 0.8f, 1f }.All(k => BottomClear(circle, turn * k)))
                 {
                     break;
                 }
@@ -92,17 +105,15 @@ namespace KnifeGo.Tests
 
         static bool Ready(GameManager gm) => gm.transKnifeSpawn.GetComponentInChildren<Knife>() != null;
 
+        /// <summary>Whether the knife passes, once the target has turned by turn: a stuck knife's handle
+        /// is met within 15 degrees of the bottom, a hinder within 22.</summary>
         static bool BottomClear(Transform circle, float turn)
         {
-            foreach (var t in circle.Find("Knives").GetComponentsInChildren<Knife>().Select(k => k.transform)
-                .Concat(circle.Find("Apples").GetComponentsInChildren<HinderBase>().Where(h => !(h is HinderApple || h is HinderCoin1)).Select(h => h.transform)))
-            {
-                if (Vector3.Dot(Direction(circle, t, turn), Vector3.down) > Mathf.Cos(20f * Mathf.Deg2Rad))
-                {
-                    return false;
-                }
-            }
-            return true;
+            var near = Mathf.Cos(15f * Mathf.Deg2Rad);
+            var nearHinder = Mathf.Cos(22f * Mathf.Deg2Rad);
+            return circle.Find("Knives").GetComponentsInChildren<Knife>().All(k => Vector3.Dot(Direction(circle, k.transform, turn), Vector3.down) < near)
+                && circle.Find("Apples").GetComponentsInChildren<HinderBase>().Where(h => !(h is HinderApple || h is HinderCoin1))
+                    .All(h => Vector3.Dot(Direction(circle, h.transform, turn), Vector3.down) < nearHinder);
         }
 
         /// <summary>Once the stage can be played, throws until it is cleared.</summary>
@@ -124,8 +135,11 @@ namespace KnifeGo.Tests
 
         public void Dispose()
         {
+            var errors = PlayerLoop.Errors.ToList();
             Environment.SetEnvironmentVariable("KNIFEGO_DATA_PATH", null);
             Directory.Delete(DataDir, true);
+            // a script that threw during the run is a fault, whatever the screen showed
+            Assert.Empty(errors);
         }
     }
 }
