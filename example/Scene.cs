@@ -410,8 +410,9 @@ namespace KnifeGo.Example
             var g = game.transform;
             Game.objGameUI = game.gameObject;
             game.rctHandDir = handDir.GetComponent<RectTransform>();
-            game.objHP_L = Go("HP_L", g);
-            game.objHP_R = Go("HP_R", g, false);
+            // the knives left stand on the side of the thumb
+            game.objHP_L = Go("KnivesLeft_L", g);
+            game.objHP_R = Go("KnivesLeft_R", g, false);
             game.clsHPProgressLeft = HP(game.objHP_L.transform);
             game.clsHPProgressRight = HP(game.objHP_R.transform);
             game.objKnives_L = Go("Knives_L", g);
@@ -448,7 +449,7 @@ namespace KnifeGo.Example
 
         HPProgress HP(Transform parent)
         {
-            var hp = Add<HPProgress>("KnivesLeft", parent);
+            var hp = parent.gameObject.AddComponent<HPProgress>();
             hp.rectBar = Add<RectTransform>("Bar", hp.transform);
             hp.rectBar.sizeDelta = new Vector2(20, 300);
             hp.rectBarDelta = Add<RectTransform>("BarDelta", hp.transform);

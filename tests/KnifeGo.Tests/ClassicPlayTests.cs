@@ -28,12 +28,12 @@ namespace KnifeGo.Tests
             Assert.Contains("[Hearts/heart(Clone)] heart (show x3)", screen);
             Assert.True(Gm.nBossID >= 10000);
             int knives = Gm.clsUIGame.GetHP();
-            Assert.Contains("KnivesLeft/Count: " + knives + "/" + knives, screen);
+            Assert.Contains("KnivesLeft_L/Count: " + knives + "/" + knives, screen);
 
             device.Throw();
             device.Player.Wait(1f);
             screen = device.Screen;
-            Assert.Contains("KnivesLeft/Count: " + (knives - 1) + "/" + knives, screen);
+            Assert.Contains("KnivesLeft_L/Count: " + (knives - 1) + "/" + knives, screen);
             Assert.Contains("Game/Score: 1", screen);
             Assert.Contains("1 knives stuck", screen);
             var stuck = Gm.transKnivesOnTarget.GetComponentInChildren<Knife>();
@@ -179,7 +179,7 @@ namespace KnifeGo.Tests
         }
 
         [Fact]
-        public void LosingPastTheSkipStageSavesTheSkipPointAndLeavingTheLostScreenShowsAnInterstitial()
+        public void LosingPastTheSkipStageSavesTheSkipPointAndLeavingTheLostScreenShowsInterstitials30SecondsApart()
         {
             using var device = new Device();
             device.Launch();
@@ -192,6 +192,13 @@ namespace KnifeGo.Tests
 
             // interstitials come at least 30 s after the last, and the game has just started
             System.Threading.Thread.Sleep(31000);
+            device.Click("Retry");
+            device.Player.Wait(1f);
+            Assert.Single(Stubs.SdkLog.Lines, l => l.Contains("interstitial"));
+
+            // and the next comes no sooner than 30 s after it
+            LoseAllHearts(device);
+            device.Click("NoThanks");
             device.Click("Home");
             device.Player.Wait(0.5f);
             Assert.Contains("panels: Main", device.Screen);
