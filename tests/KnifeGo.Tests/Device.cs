@@ -116,6 +116,16 @@ namespace KnifeGo.Tests
                     .All(h => Vector3.Dot(Direction(circle, h.transform, turn), Vector3.down) < nearHinder);
         }
 
+        /// <summary>Launches the game and plays a classic game's stage 2 to its end, which wins knife 19.</summary>
+        public void WinTheSecondStagesKnife()
+        {
+            Launch();
+            GameManager.Inst.clsUIManager.OnShowUIGame(10003, 2);
+            Player.Wait(1f);
+            ClearStage();
+            WaitFor("panels: Game, WeaponUnlock");
+        }
+
         /// <summary>Once the stage can be played, throws until it is cleared.</summary>
         public void ClearStage()
         {

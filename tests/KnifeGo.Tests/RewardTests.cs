@@ -185,11 +185,7 @@ namespace KnifeGo.Tests
         public void UnlockingKnifeNineteenOrTwentyAsksForARatingUntilItIsAnswered()
         {
             using var device = new Device();
-            device.Launch();
-            Gm.clsUIManager.OnShowUIGame(10003, 2);
-            device.Player.Wait(1f);
-            device.ClearStage();
-            device.Player.Wait(Gm.gameOverUIDelay + 0.2f);
+            device.WinTheSecondStagesKnife();
             device.Click("Use");
             Assert.Contains("panels: Game, Rating", device.Screen);
             device.Click("RemindLater");

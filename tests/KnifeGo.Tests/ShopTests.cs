@@ -193,11 +193,7 @@ namespace KnifeGo.Tests
         public void AKnifeWonInClassicMarksItsTabAndTheShopButtonsUntilItsRowIsSeenEvenAfterARestart()
         {
             using var device = new Device();
-            device.Launch();
-            Gm.clsUIManager.OnShowUIGame(10003, 2);
-            device.Player.Wait(1f);
-            device.ClearStage();
-            device.Player.Wait(Gm.gameOverUIDelay + 0.2f);
+            device.WinTheSecondStagesKnife();
             device.Click("Use");
             device.Click("NoThanks");
             device.Click("Game/Home");
