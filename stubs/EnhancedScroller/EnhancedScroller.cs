@@ -27,10 +27,8 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier = "Cell";
         [HideInInspector] public int cellIndex;
         [HideInInspector] public int dataIndex;
-        public virtual void RefreshCellView() { }
     }
 
     public class EnhancedScroller : MonoBehaviour
@@ -44,7 +42,6 @@ namespace EnhancedUI.EnhancedScroller
 
         /// <summary>Setting the delegate reloads the cells on the next update.</summary>
         public IEnhancedScrollerDelegate Delegate { get => scrollerDelegate; set { scrollerDelegate = value; reloadData = true; } }
-        public int NumberOfCells => Delegate == null ? 0 : Delegate.GetNumberOfCells(this);
 
         public EnhancedScrollerCellView GetCellView(EnhancedScrollerCellView cellPrefab)
         {

@@ -17,7 +17,6 @@ namespace Stubs
             GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
             Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.instance = null;
             UnityEngine.SceneManagement.SceneManager.Loaded.Clear();
-            UnityEngine.SceneManagement.SceneManager.active = new UnityEngine.SceneManagement.Scene { name = "Main", buildIndex = 0 };
             UnityEngine.Application.OpenedURLs.Clear();
             UnityEngine.AudioSource.Played.Clear();
             UnityEngine.Handheld.VibrateCount = 0;

@@ -24,9 +24,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument = null)
             => persistent.Add(new PersistentCall { target = target, method = methodName, argument = argument });
 
-        public int GetPersistentEventCount() => persistent.Count;
-        public string GetPersistentMethodName(int index) => persistent[index].method;
-        public Object GetPersistentTarget(int index) => persistent[index].target;
 
         protected void InvokePersistent(params object[] dynamicArgs)
         {

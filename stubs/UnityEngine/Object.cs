@@ -22,7 +22,6 @@ namespace UnityEngine
             get => this is Component c && c.gameObject_ != null ? c.gameObject_.name : m_Name;
             set { if (this is Component c && c.gameObject_ != null) c.gameObject_.name = value; else m_Name = value; }
         }
-        public int GetInstanceID() => instanceId;
 
         public static bool operator ==(Object x, Object y)
         {
@@ -62,8 +61,6 @@ namespace UnityEngine
             if (obj == null) return;
             PlayerLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (obj != null) PlayerLoop.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -29,7 +29,6 @@ namespace UnityEngine
         public float angularVelocity { get; set; }
         public float mass { get => m_Mass; set => m_Mass = Math.Max(0.0001f, value); }
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
-        public float drag { get; set; }
         public float angularDrag { get; set; }
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
@@ -53,9 +52,7 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        [SerializeField] bool m_IsTrigger;
         [SerializeField] Vector2 m_Offset;
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public Rigidbody2D attachedRigidbody
         {

@@ -28,10 +28,8 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { foreach (var kv in source.props) props[kv.Key] = kv.Value; name = source.name; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : Color.white;
         public void SetColor(string n, Color c) => props[n] = c;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0f;
         public void SetFloat(string n, float f) => props[n] = f;
         public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? (Texture)v : null;
         public void SetTexture(string n, Texture t) => props[n] = t;
@@ -49,7 +47,6 @@ namespace UnityEngine
             get { if (m_Material == null) m_Material = new Material(); return m_Material; }
             set => m_Material = value;
         }
-        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
 
@@ -57,11 +54,8 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -76,17 +70,12 @@ namespace UnityEngine
     {
         public GradientColorKey[] colorKeys = new GradientColorKey[0];
         public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
-        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] Gradient m_Gradient = new Gradient();
-        [SerializeField] Vector3[] m_Positions = new Vector3[0];
         public Gradient colorGradient { get => m_Gradient; set => m_Gradient = value; }
-        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
-        public void SetPosition(int i, Vector3 p) => m_Positions[i] = p;
-        public Vector3 GetPosition(int i) => m_Positions[i];
     }
 
     /// <summary>An orthographic camera looking down -z; screen points are pixels of Screen.width x Screen.height.</summary>
@@ -94,8 +83,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] bool m_Orthographic = true;
-        [SerializeField] float m_FieldOfView = 60f;
-        [SerializeField] Color m_BackgroundColor = Color.black;
 
         public static Camera main
         {
@@ -109,9 +96,6 @@ namespace UnityEngine
 
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public Color backgroundColor { get => m_BackgroundColor; set => m_BackgroundColor = value; }
-        public float aspect => (float)Screen.width / Screen.height;
 
         float PixelsPerUnit => Screen.height / (2f * m_OrthographicSize);
 
@@ -135,14 +119,12 @@ namespace UnityEngine
         {
             internal ParticleSystem ps;
             public Color startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
-            public float simulationSpeed { get => ps.m_SimulationSpeed; set => ps.m_SimulationSpeed = value; }
             public float duration { get => ps.m_Duration; set => ps.m_Duration = value; }
             public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
             public ParticleSystemStopAction stopAction { get => ps.m_StopAction; set => ps.m_StopAction = value; }
         }
 
         [SerializeField] Color m_StartColor = Color.white;
-        [SerializeField] float m_SimulationSpeed = 1f;
         [SerializeField] float m_Duration = 1f;
         [SerializeField] bool m_PlayOnAwake;
         [SerializeField] ParticleSystemStopAction m_StopAction;
@@ -189,7 +171,6 @@ namespace UnityEngine
         {
             if (m_Transitions.TryGetValue(name, out var s)) m_State = s;
         }
-        public void ResetTrigger(string name) { }
         public void Play(string stateName) { m_State = stateName; }
         public void Play(string stateName, int layer) { m_State = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = m_State };

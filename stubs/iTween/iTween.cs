@@ -27,13 +27,6 @@ public class iTween : MonoBehaviour
     Vector3 from, to;
     object valueFrom, valueTo;
 
-    public static Hashtable Hash(params object[] args)
-    {
-        var h = new Hashtable();
-        for (int i = 0; i + 1 < args.Length; i += 2) h[args[i]] = args[i + 1];
-        return h;
-    }
-
     public static void MoveTo(GameObject target, Hashtable args) => Launch(target, Kind.Move, args);
     public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, Kind.Scale, args);
     public static void RotateTo(GameObject target, Hashtable args) => Launch(target, Kind.Rotate, args);

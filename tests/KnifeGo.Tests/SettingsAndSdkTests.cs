@@ -192,6 +192,8 @@ namespace KnifeGo.Tests
             Assert.Contains("[Adjust] event " + Token("big_win") + " times=2", lines);
             Assert.Contains("[TalkingData] event req_reward_4_tomato", lines);
             Assert.Contains("[TalkingData] event done_reward_4_tomato", lines);
+            // the video came from AdMob, which the overtime mode traces in the SDK's own log only
+            Assert.Contains("RV Reward : rw_4_reward", Gm.clsSDKMgr.MsgOutTxt.text);
         }
 
         [Fact]
