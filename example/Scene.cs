@@ -17,17 +17,15 @@ namespace KnifeGo.Example
     {
         public GameManager Game;
         public SDKMgr Sdk;
-        public Transform Canvas;
-        public Transform World;
+        public Transform Canvas => canvas;
         /// <summary>The panels and dialogs, in the order the screen lists them.</summary>
         public readonly List<GameObject> Panels = new List<GameObject>();
-        /// <summary>The dialogs that cover the screen: while one is up, only its own buttons can be tapped.</summary>
+        /// <summary>The canvas that cover the screen: while one is up, only its own buttons can be tapped.</summary>
         public readonly List<GameObject> Modals = new List<GameObject>();
 
         UIManager ui;
         Transform canvas;
         Transform world;
-        Transform dialogs;
 
         // shared objects that several scripts point at
         UIMain main;
@@ -47,7 +45,6 @@ namespace KnifeGo.Example
         Transform knifeSpawn;
         GameObject handDir;
         Text apples;
-        Camera cam;
 
         public static Scene Build()
         {
@@ -76,14 +73,11 @@ namespace KnifeGo.Example
             var camObj = new GameObject("Main Camera");
             camObj.tag = "MainCamera";
             camObj.transform.position = new Vector3(0, 0, -10);
-            cam = camObj.AddComponent<Camera>();
-            cam.orthographicSize = 6.4f;
+            camObj.AddComponent<Camera>().orthographicSize = 6.4f;
             Game.clsShakeCamera = camObj.AddComponent<ShakeCamera>();
 
             world = new GameObject("GameScene").transform;
-            World = world;
             canvas = new GameObject("Canvas").AddComponent<RectTransform>();
-            Canvas = canvas;
             canvas.gameObject.AddComponent<Canvas>();
 
             MakeTopBar();
@@ -718,13 +712,11 @@ namespace KnifeGo.Example
         // ---------------------------------------------------------------- dialogs and popups
         void MakeDialogs()
         {
-            dialogs = canvas;
-
-            var logo = Add<UILogo>("Logo", dialogs);
+            var logo = Add<UILogo>("Logo", canvas);
             Picture("Logo", logo.transform, "logo");
             Game.clsLogoUI = logo;
 
-            var dlg = Add<UITopDlg>("Dialog", dialogs, false);
+            var dlg = Add<UITopDlg>("Dialog", canvas, false);
             dlg.txtComment = Label("Comment", dlg.transform);
             dlg.objBtnGo = Btn("Go", dlg.transform, dlg, "OnClickOK", 1).gameObject;
             dlg.objBtns = Go("Buttons", dlg.transform);
@@ -732,7 +724,7 @@ namespace KnifeGo.Example
             Btn("No", dlg.objBtns.transform, dlg, "OnClickOK", 0);
             Game.clsUITopDlg = dlg;
 
-            reward = Add<UIReward>("Reward", dialogs, false);
+            reward = Add<UIReward>("Reward", canvas, false);
             var r = reward.transform;
             reward.txtTomatoCnt = Label("Stake", r, "0");
             reward.clsTxtTomato = reward.txtTomatoCnt.gameObject.AddComponent<SlidingNumber>();
@@ -752,14 +744,14 @@ namespace KnifeGo.Example
             Game.clsDailyReward.clsUIReward = reward;
             Game.clsTimeReward.clsUIReward = reward;
 
-            var rating = Add<InGameRating>("Rating", dialogs, false);
+            var rating = Add<InGameRating>("Rating", canvas, false);
             Label("Ask", rating.transform, "Enjoying the game? Rate it!");
             Btn("RateNow", rating.transform, rating, "OnRateItNow");
             Btn("RemindLater", rating.transform, rating, "OnRemindMeLate");
             Btn("NoThanks", rating.transform, rating, "OnNoThanks");
             Game.clsInGameRating = rating;
 
-            var got = Add<UIGotTomato>("GotApples", dialogs, false);
+            var got = Add<UIGotTomato>("GotApples", canvas, false);
             Wire(got.gameObject, got, "OnClickMe");
             got.txtCount = Label("Count", got.transform);
             got.transFirstPos = At(Go("FirstPos", got.transform), 0, 60).transform;
@@ -774,7 +766,7 @@ namespace KnifeGo.Example
 
             MakeBossDefeated();
 
-            var daily = Add<UIDailyReward>("DailyReward", dialogs, false);
+            var daily = Add<UIDailyReward>("DailyReward", canvas, false);
             int[] coins = { 10, 20, 30, 40, 50, 60, 100 };
             daily.lstItems = Many(7, i =>
             {
@@ -796,7 +788,7 @@ namespace KnifeGo.Example
             daily.objAdsWait = Label("Wait", daily.btnAds.transform, "WAIT FOR AD", false).gameObject;
             Game.clsUIDailyReward = daily;
 
-            vip = Add<UIVIP>("VIP", dialogs, false);
+            vip = Add<UIVIP>("VIP", canvas, false);
             var sub = Buy("Subscribe", vip.transform, "vip1", Sdk);
             vip.txtBtnCommet = Label("Offer", sub.transform);
             vip.txtCommet = Label("Terms", vip.transform);
@@ -805,13 +797,13 @@ namespace KnifeGo.Example
             Game.clsUIVIP = vip;
             main.clsUIVIP = vip;
 
-            var unlock = Add<WeaponUnlock>("WeaponUnlock", dialogs, false);
+            var unlock = Add<WeaponUnlock>("WeaponUnlock", canvas, false);
             unlock.imgKnife = Picture("Knife", unlock.transform);
             unlock.txtInfo = Label("Info", unlock.transform);
             Btn("Use", unlock.transform, unlock, "UseWeapon");
             Game.GetComponent<WeaponGetManager>().clsWeaponUnlock = unlock;
 
-            var admin = Add<TestLvScript>("Admin", dialogs);
+            var admin = Add<TestLvScript>("Admin", canvas);
             admin.clsDaily = Game.clsDailyReward;
             admin.clsTime = Game.clsTimeReward;
             admin.clsShowFPS = Add<ShowFPS>("FPS", admin.transform);
@@ -832,7 +824,7 @@ namespace KnifeGo.Example
 
         void MakeBossDefeated()
         {
-            bossDefeated = Add<UIBossDefeated>("BossDefeated", dialogs, false);
+            bossDefeated = Add<UIBossDefeated>("BossDefeated", canvas, false);
             var b = bossDefeated.transform;
             bossDefeated.aniBossDefeated = Anim(bossDefeated.gameObject.AddComponent<Animator>(), "Idle", "OnAniIn", "In", "OnAniOut", "Out");
             bossDefeated.clsUIGroup = Group("Offers", b);

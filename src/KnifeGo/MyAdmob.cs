@@ -28,8 +28,6 @@ namespace KnifeGo
         private string sRVID = string.Empty;
         private RewardBasedVideoAd clsRVAd;
 
-        private ADsTraceUnitID eClickID = ADsTraceUnitID.unknow;
-
         public void InitMe(bool OverTime, SDKMgr admgr)
         {
             bOverTime = OverTime;
@@ -150,7 +148,6 @@ namespace KnifeGo
         {
             if (lstInterAd[idx] != null && lstInterAd[idx].IsLoaded())
             {
-                eClickID = clickid;
                 OnMsgOut("Ins Show : " + showid.ToString());
                 clsADMgr.OnTraceEvent(showid);
                 lstInterAd[idx].Show();

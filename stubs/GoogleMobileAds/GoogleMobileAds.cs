@@ -20,8 +20,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class InterstitialAd
@@ -72,7 +70,7 @@ namespace GoogleMobileAds.Api
             Stubs.SdkLog.Write("AdMob", "rewarded video " + adUnitId + " plays to its end");
             PlayerLoop.RunLater(() =>
             {
-                OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             }, 0f);
         }

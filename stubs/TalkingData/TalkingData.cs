@@ -13,12 +13,10 @@ public static class TalkingDataGA
 
 public class TDGAAccount
 {
-    public string AccountId { get; }
-    TDGAAccount(string id) { AccountId = id; }
     public static TDGAAccount SetAccount(string accountId)
     {
         SdkLog.Write("TalkingData", "account " + accountId);
-        return new TDGAAccount(accountId);
+        return new TDGAAccount();
     }
 }
 

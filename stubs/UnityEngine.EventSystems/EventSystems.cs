@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.EventSystems: the pointer data a tap carries to its handler.
+// Stand-in for UnityEngine.EventSystems. The game's scripts name the namespace and use nothing
+// of it; the pointer's event data is what it holds.
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public Vector2 position { get; set; }
     }
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 }

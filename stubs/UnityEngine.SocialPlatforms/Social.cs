@@ -11,7 +11,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine.SocialPlatforms
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; set; }
-            public string userName => "Local Player";
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;

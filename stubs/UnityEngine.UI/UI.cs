@@ -32,8 +32,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        [SerializeField] Texture m_Texture;
-        public Texture texture { get => m_Texture; set => m_Texture = value; }
     }
 
     public class Selectable : Behaviour
@@ -71,9 +69,7 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         [SerializeField] Camera m_WorldCamera;
-        [SerializeField] int m_SortingOrder;
         public Camera worldCamera { get => m_WorldCamera; set => m_WorldCamera = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
 
     public class CanvasGroup : Component

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (!(original is GameObject) && !(original is Component))
                 return original;
@@ -53,7 +53,7 @@ namespace UnityEngine
                 clone.transform.parent_ = parent;
                 parent.children.Add(clone.transform);
             }
-            if (parent == null || worldPositionStays)
+            if (parent == null)
             {
                 clone.transform.position = worldPos;
                 clone.transform.rotation = worldRot;

@@ -8,33 +8,17 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction, IEnumerator
-    {
-        public virtual bool keepWaiting => false;
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float waitUntil = -1f;      // scaled time
-        internal float waitUntilReal = -1f;  // unscaled time
         internal object waitFor;             // a Coroutine or WWW
         internal bool done;
         internal string method;
@@ -82,9 +66,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-        public bool IsInvoking(string methodName) => invokes.Exists(i => i.method == methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

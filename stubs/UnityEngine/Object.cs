@@ -35,21 +35,10 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-            => (T)Cloner.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Cloner.Clone(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var clone = Instantiate(original, null);
-            Transform t = clone is GameObject g ? g.transform : (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = Instantiate(original, parent);
             Transform t = clone is GameObject g ? g.transform : (clone as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
             return clone;
@@ -62,7 +51,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object
             => PlayerLoop.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
@@ -75,14 +63,12 @@ namespace UnityEngine
         [SerializeField] string m_Tag = "Untagged";
         internal bool isPrefab;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] types)
+        public GameObject(string name)
         {
             this.name = name;
             var t = new Transform();
             t.Attach(this);
             PlayerLoop.Register(this);
-            foreach (var type in types) AddComponent(type);
         }
         internal GameObject(string name, bool bare) { this.name = name; }
 
@@ -127,8 +113,7 @@ namespace UnityEngine
             c.gameObject_ = this;
             components.Add(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             PlayerLoop.OnComponentAdded(c);
             return c;
         }
@@ -139,15 +124,12 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
                 PlayerLoop.CallMethod(mb, methodName, value);
         }
 
-        public static GameObject Find(string name) => PlayerLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -157,23 +139,12 @@ namespace UnityEngine
         internal GameObject gameObject_;
         public GameObject gameObject => gameObject_;
         public Transform transform => gameObject_.transform;
-        public string tag { get => gameObject_.tag; set => gameObject_.tag = value; }
         public T GetComponent<T>() => gameObject_.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject_.GetComponent(type);
         public T[] GetComponents<T>() => gameObject_.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && o == null)) return c;
-            }
-            return default;
-        }
-        public void SendMessage(string methodName, object value = null) => gameObject_.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject_.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, object value) => gameObject_.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
     }
 
     public class Behaviour : Component
@@ -197,15 +168,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal Type m_Type0, m_Type1;
+        internal Type m_Type0;
         public RequireComponent(Type type) { m_Type0 = type; }
-        public RequireComponent(Type type, Type type2) { m_Type0 = type; m_Type1 = type2; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

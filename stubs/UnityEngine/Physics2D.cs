@@ -11,9 +11,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 
     public class Rigidbody2D : Component
     {
@@ -21,7 +19,6 @@ namespace UnityEngine
         [SerializeField] float m_Mass = 1f;
         [SerializeField] float m_GravityScale = 1f;
         [SerializeField] bool m_Simulated = true;
-        [SerializeField] RigidbodyConstraints2D m_Constraints;
         internal Vector2 force;
         internal float torque;
 
@@ -34,20 +31,10 @@ namespace UnityEngine
         public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
         public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-        public RigidbodyConstraints2D constraints { get => m_Constraints; set => m_Constraints = value; }
 
-        public void AddForce(Vector2 f) => AddForce(f, ForceMode2D.Force);
-        public void AddForce(Vector2 f, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += f / m_Mass;
-            else force += f;
-        }
-        public void AddTorque(float t) => AddTorque(t, ForceMode2D.Force);
-        public void AddTorque(float t, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse) angularVelocity += t / m_Mass;
-            else torque += t;
-        }
+        /// <summary>A force acting over the next step.</summary>
+        public void AddForce(Vector2 f) => force += f;
+        public void AddTorque(float t) => torque += t;
     }
 
     public abstract class Collider2D : Behaviour
@@ -78,14 +65,6 @@ namespace UnityEngine
         public float radius { get => m_Radius; set => m_Radius = value; }
         internal override Vector2 LocalCenter => Vector2.zero;
         internal override float LocalRadius => m_Radius;
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        [SerializeField] Vector2 m_Size = Vector2.one;
-        public Vector2 size { get => m_Size; set => m_Size = value; }
-        internal override Vector2 LocalCenter => Vector2.zero;
-        internal override float LocalRadius => m_Size.magnitude / 2f;
     }
 
     public class PolygonCollider2D : Collider2D
@@ -147,12 +126,8 @@ namespace UnityEngine
                 foreach (var b in bodies)
                 {
                     if (!Live(b)) continue;
-                    var v = b.velocity;
-                    if ((b.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-                    if ((b.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
-                    b.transform.position += (Vector3)(v * (dt / steps));
-                    if ((b.constraints & RigidbodyConstraints2D.FreezeRotation) == 0)
-                        b.transform.Rotate(0, 0, b.angularVelocity * dt / steps, Space.World);
+                    b.transform.position += (Vector3)(b.velocity * (dt / steps));
+                    b.transform.Rotate(0, 0, b.angularVelocity * dt / steps, Space.World);
                 }
                 // as in the engine, contacts are told at the end of a step: the rest of the step is not moved
                 if (Contacts(colliders)) break;
@@ -201,7 +176,6 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     /// <summary>A 3D body: it moves by its velocity (force, no gravity); nothing collides in 3D.</summary>
     public class Rigidbody : Component
@@ -211,11 +185,9 @@ namespace UnityEngine
         public float mass { get => m_Mass; set => m_Mass = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public Vector3 velocity { get; set; }
-        public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
-        public void AddForce(Vector3 f, ForceMode mode)
+        public void AddForce(Vector3 f)
         {
-            if (m_IsKinematic) return;
-            velocity += mode == ForceMode.Force ? f / m_Mass * Time.fixedDeltaTime : mode == ForceMode.Impulse ? f / m_Mass : f;
+            if (!m_IsKinematic) velocity += f / m_Mass * Time.fixedDeltaTime;
         }
     }
 

@@ -18,13 +18,11 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
 
         internal static void Advance()
         {
-            frameCount++;
             unscaledDeltaTime = PlayerLoop.FrameTime;
             deltaTime = PlayerLoop.FrameTime * scale;
             time += deltaTime;
@@ -32,7 +30,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            scale = 1f; deltaTime = 0; unscaledDeltaTime = 0; time = 0; unscaledTime = 0; frameCount = 0; fixedDeltaTime = 0.02f;
+            scale = 1f; deltaTime = 0; unscaledDeltaTime = 0; time = 0; unscaledTime = 0; fixedDeltaTime = 0.02f;
         }
     }
 
@@ -134,7 +132,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
         public TextAsset(string text) { this.text = text; }
     }
 
@@ -185,17 +182,14 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
     }
 
-    /// <summary>A web request (a form post when a form is given), done by HttpClient.</summary>
+    /// <summary>A form post, done by HttpClient.</summary>
     public class WWW : IDisposable
     {
         static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly System.Threading.Tasks.Task<string> request;
-        public string url { get; }
-        public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
-            request = form == null ? http.GetStringAsync(url) : Post(url, form);
+            request = Post(url, form);
         }
         static async System.Threading.Tasks.Task<string> Post(string url, WWWForm form)
         {

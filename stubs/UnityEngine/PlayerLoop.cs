@@ -196,13 +196,12 @@ namespace UnityEngine
             if (co.waitFor is Coroutine other) return other.done;
             if (co.waitFor is WWW www) return www.isDone;
             if (co.waitUntil >= 0 && Time.time + 1e-6f < co.waitUntil) return false;
-            if (co.waitUntilReal >= 0 && Time.unscaledTime + 1e-6f < co.waitUntilReal) return false;
             return true;
         }
 
         internal static void Step(Coroutine co)
         {
-            co.waitFor = null; co.waitUntil = -1f; co.waitUntilReal = -1f;
+            co.waitFor = null; co.waitUntil = -1f;
             while (!co.done && co.stack.Count > 0)
             {
                 var top = co.stack.Peek();
@@ -213,7 +212,6 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case WaitForSeconds w: co.waitUntil = Time.time + w.seconds; return;
-                    case WaitForSecondsRealtime w: co.waitUntilReal = Time.unscaledTime + w.seconds; return;
                     case Coroutine c: co.waitFor = c; return;
                     case WWW w: co.waitFor = w; return;
                     case IEnumerator e: co.stack.Push(e); continue;

@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
         /// <summary>A blank placeholder sprite with a name.</summary>
         public static Sprite Create(string name) => new Sprite { name = name };
     }
@@ -31,7 +30,6 @@ namespace UnityEngine
         public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : Color.white;
         public void SetColor(string n, Color c) => props[n] = c;
         public void SetFloat(string n, float f) => props[n] = f;
-        public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? (Texture)v : null;
         public void SetTexture(string n, Texture t) => props[n] = t;
     }
 
@@ -39,7 +37,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
-        [SerializeField] int m_SortingOrder;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         /// <summary>This renderer's own copy of its material, as the engine makes on first use.</summary>
         public Material material
@@ -47,7 +44,6 @@ namespace UnityEngine
             get { if (m_Material == null) m_Material = new Material(); return m_Material; }
             set => m_Material = value;
         }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
 
     public class SpriteRenderer : Renderer
@@ -60,16 +56,10 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    [Serializable]
-    public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
-    [Serializable]
-    public struct GradientAlphaKey { public float alpha; public float time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
-
+    /// <summary>A colour ramp; nothing is drawn, so it holds no keys.</summary>
     [Serializable]
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
-        public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
     }
 
     public class LineRenderer : Renderer
@@ -202,8 +192,6 @@ namespace UnityEngine
             Played.Add(m_Clip == null ? "(none)" : m_Clip.name);
         }
         public void PlayDelayed(float delay) => Play();
-        public void PlayOneShot(AudioClip c) { Played.Add(c == null ? "(none)" : c.name); }
-        public void PlayOneShot(AudioClip c, float volume) => PlayOneShot(c);
         public void Stop() { isPlaying = false; }
     }
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] Vector3 m_LocalPosition = Vector3.zero;
         [SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
@@ -44,9 +44,7 @@ namespace UnityEngine
             set => m_LocalRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.LookRotation(Vector3.forward, value) ; }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -153,7 +151,6 @@ namespace UnityEngine
             foreach (var c in t.children) Collect(c, includeInactive, list);
         }
 
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform
