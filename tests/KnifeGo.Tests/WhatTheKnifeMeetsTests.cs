@@ -96,6 +96,8 @@ namespace KnifeGo.Tests
             device.Launch();
             Gm.clsSaveLoadManager.clsSaveData.dicPlayerKnives[21] = 1;
             Gm.ChgKnifeFromWeaponUnlock(21);
+            // a still target with one knife at the top
+            Gm.clsDBTabs.GetBossDatas().Find(b => b.id == 5).lv_script = "*c,100;r,0;Kc,0;cc,5";
             Gm.clsUIManager.OnShowUIGame(5, 1);
             device.Player.Wait(1f);
             var bump = Gm.clsSkillManager.lstSkills[0];
