@@ -122,9 +122,17 @@ namespace KnifeGo
                 StopSpin();
             }
 
-            // The reward timer restarts on every take, paid or not, and is saved at once.
-            GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward = DateTime.Now;
-            GameManager.Inst.clsTimeReward.InitMe(GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward);
+            // The timer of the button that opened the panel restarts on every take, paid or not, and is saved at once.
+            if (bBig)
+            {
+                GameManager.Inst.clsSaveLoadManager.clsSaveData.dtDailyReward = DateTime.Now;
+                GameManager.Inst.clsDailyReward.InitMe(GameManager.Inst.clsSaveLoadManager.clsSaveData.dtDailyReward);
+            }
+            else
+            {
+                GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward = DateTime.Now;
+                GameManager.Inst.clsTimeReward.InitMe(GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward);
+            }
             GameManager.Inst.clsSaveLoadManager.Save();
             
             // Stops the ad polling started in InitMe, then leaves only the home button visible.
@@ -226,8 +234,8 @@ namespace KnifeGo
 
         void GameLose()
         {
-            // A loss ends the combo and forfeits the stake, and the reward timestamp is reset and
-            // saved as after a payout.
+            // A loss ends the combo and forfeits the stake, and the timestamp of the button that
+            // opened the panel is reset and saved as after a payout.
             nCombo = 0;
             if (bBig)
             {
@@ -240,7 +248,14 @@ namespace KnifeGo
 
             nTomatoCnt = 0;
             GameManager.Inst.PlaySnd(25);
-            GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward = DateTime.Now;
+            if (bBig)
+            {
+                GameManager.Inst.clsSaveLoadManager.clsSaveData.dtDailyReward = DateTime.Now;
+            }
+            else
+            {
+                GameManager.Inst.clsSaveLoadManager.clsSaveData.dtTimeReward = DateTime.Now;
+            }
             GameManager.Inst.clsSaveLoadManager.Save();
             clsTxtTomato.SetNumber(nTomatoCnt);
             CancelInvoke();

@@ -103,6 +103,7 @@ namespace KnifeGo.Tests
             Assert.True(device.Player.Click("Take") || device.Player.Click("Reward/Home"));
             device.Player.Click("Reward/Home");
 
+            var smallTaken = Save.dtTimeReward;
             device.Click("BigTimeReward");
             device.Player.Wait(1f);
             Assert.Contains("Reward/Stake: 50", device.Screen);
@@ -110,6 +111,9 @@ namespace KnifeGo.Tests
             device.Click("Take3");
             device.Player.Wait(1f);
             Assert.Equal(apples + 150, Save.nApple);
+            // the big reward's time is its own: the small one's count-down goes on as it was
+            Assert.True(DateTime.Now - Save.dtDailyReward < TimeSpan.FromMinutes(1));
+            Assert.Equal(smallTaken, Save.dtTimeReward);
             Assert.Contains("buttons: Home", device.Screen);
             device.Click("Reward/Home");
 
@@ -118,6 +122,11 @@ namespace KnifeGo.Tests
             Assert.DoesNotContain("Reward/Stake", device.Screen);
             device.Player.Wait(Gm.clsTimeReward.nTime);
             Assert.Contains("TimeReward/Ready: !", device.Screen);
+
+            device.Player.Run("quit");
+            device.Launch();
+            Assert.Contains("BigTimeReward/CountDown: 03:59:", device.Screen);
+            Assert.DoesNotContain("BigTimeReward/Ready", device.Screen);
         }
 
         [Fact]
