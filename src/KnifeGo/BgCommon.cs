@@ -24,7 +24,7 @@ namespace KnifeGo {
 
 			if (nCurIdx == 14) {
 				objFxXmas.SetActive(true);
-				GameManager.Inst.PlayMusic(true);
+				GameManager.Inst.PlayMusic(GameManager.Inst.clsSaveLoadManager.GetMusic());
 			} else {
 				objFxXmas.SetActive(false);
 				GameManager.Inst.PlayMusic(false);
@@ -44,7 +44,7 @@ namespace KnifeGo {
 
 			if (nCurIdx == 14) {
 				objFxXmas.SetActive(true);
-				GameManager.Inst.PlayMusic(true);
+				GameManager.Inst.PlayMusic(GameManager.Inst.clsSaveLoadManager.GetMusic());
 			} else {
 				objFxXmas.SetActive(false);
 				GameManager.Inst.PlayMusic(false);

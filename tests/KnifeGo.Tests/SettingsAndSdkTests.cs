@@ -33,6 +33,8 @@ namespace KnifeGo.Tests
                 Assert.Contains(shown, screen);
             }
 
+            // the music plays on background 14 alone
+            Assert.False(Gm.clsAudioSource.isPlaying);
             device.Click("Vibration");
             Assert.True(Save.bVibrateOn);
             Assert.Contains(75L, Vibration.Requested);
@@ -44,6 +46,11 @@ namespace KnifeGo.Tests
             device.Click("Music");
             Assert.False(Gm.clsAudioSource.isPlaying);
             Assert.Equal("off", Save.dicMisc["Music"]);
+            device.Click("Settings/Back");
+            device.Player.Wait(1f);
+            Assert.False(Gm.clsAudioSource.isPlaying);
+            device.Click("Settings");
+            device.Player.Wait(1f);
 
             device.Click("Sound");
             Assert.False(Save.bSoundOn);
