@@ -42,6 +42,7 @@ namespace KnifeGo
                 case 4:
                     stage = 4; break;
                 case 5:
+                case 6:
                     stage = 6; break;
                 case 7:
                     stage = 8; break;

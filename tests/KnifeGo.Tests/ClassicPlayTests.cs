@@ -161,15 +161,18 @@ namespace KnifeGo.Tests
         [Fact]
         public void WithoutTheAdTheLostScreenShowsTheRunAndItsButtonsLeadOn()
         {
-            using var device = Playing();
+            using var device = new Device();
+            device.Launch();
+            Gm.clsUIManager.OnShowUIGame(10003, 7);
+            device.Player.Wait(1f);
             LoseAllHearts(device);
             int score = Gm.clsSaveLoadManager.clsSaveData.nScore;
             device.Player.Wait(9.5f);
             string screen = device.Screen;
             Assert.Contains("panels: PlayLost", screen);
             Assert.Contains("TopBar/Score: SCORE " + score, screen);
-            Assert.Contains("TopBar/Stage: STAGE 1", screen);
-            Assert.Contains("TopBar/Beat: BEAT 0% PLAYER", screen);
+            Assert.Contains("TopBar/Stage: STAGE 7", screen);
+            Assert.Contains("TopBar/Beat: BEAT 6% PLAYER", screen);
             Assert.Equal("0," + System.DateTime.MinValue + ",10000,0", Gm.clsSaveLoadManager.clsSaveData.dicMisc["ClassicSkipData"]);
 
             device.Click("Retry");
