@@ -45,10 +45,11 @@ namespace KnifeGo.Example
         /// <summary>The app goes to the background, as on a device when the player leaves it.</summary>
         public void Quit()
         {
-            foreach (var mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            // a message reaches every behaviour of its object: one each object
+            foreach (var go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(mb => mb.gameObject).Distinct())
             {
-                mb.SendMessage("OnApplicationPause", true);
-                mb.SendMessage("OnApplicationFocus", false);
+                go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnApplicationFocus", false, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -859,7 +859,7 @@ namespace KnifeGo.Example
             bossDefeated.aniTreasureChest = Anim(Add<Animator>("Chest", treasure, false), "Closed", "OnOpen", "Open", "OnClose", "Closed");
             bossDefeated.objFlowLight = Go("FlowLight", b, false);
             bossDefeated.objHandDir = handDir;
-            Btn("Next", b, bossDefeated, "OnNext");
+            Btn("Next", offers, bossDefeated, "OnNext");
             Game.clsUIBossDefeated = bossDefeated;
         }
 

@@ -98,7 +98,7 @@ namespace KnifeGo.Tests
             device.Player.Wait(0.5f);
             Assert.Contains("[Hearts/heart(Clone)] heart (show x4)", device.Screen);
             Assert.Contains("buttons: Next", device.Screen);
-            device.Click("BossDefeated/Next");
+            device.Click("Offers/Next");
             device.Player.Wait(1.5f);
             screen = device.Screen;
             Assert.Contains("Game/Stage: STAGE 6", screen);
