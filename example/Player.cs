@@ -45,7 +45,7 @@ namespace KnifeGo.Example
         /// <summary>The app goes to the background, as on a device when the player leaves it.</summary>
         public void Quit()
         {
-            // a message reaches every behaviour of its object: one each object
+            // SendMessage reaches every behaviour of an object, so each object gets each message once
             foreach (var go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(mb => mb.gameObject).Distinct())
             {
                 go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
