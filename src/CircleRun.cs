@@ -72,7 +72,7 @@ public class CircleRun : MonoBehaviour
         string[] arNode = lan.Split(';');
         for (int i = 0; i < arNode.Length; i++)
         {
-            LanNode nNode = CreateLanNode(i, drate, arNode[i]);
+            LanNode nNode = CreateLanNode(lstLanNodes.Count, drate, arNode[i]);
             if (nNode != null)
             {
                 lstLanNodes.Add(nNode);
@@ -328,7 +328,7 @@ public class CircleRun : MonoBehaviour
             dt += tdt;
             yield return null;
         }
-        fCurSpeed = fs;
+        fCurSpeed = speed;
 
         while (dt < t)
         {

@@ -217,7 +217,7 @@ public class CircleSpin : MonoBehaviour
         if (rand && lstPosUsed.Count > 0)
         {
             int p = 0;
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < n && lstPosUsed.Count > 0; i++)
             {
                 p = Random.Range(0, lstPosUsed.Count);
                 CreateKnifeAtPos(lstPosUsed[p]);
@@ -244,7 +244,7 @@ public class CircleSpin : MonoBehaviour
         if (rand && lstPosUsed.Count > 0)
         {
             int p = 0;
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < n && lstPosUsed.Count > 0; i++)
             {
                 p = Random.Range(0, lstPosUsed.Count);
                 CreateHinderAtPos(lstPosUsed[p], hindid);

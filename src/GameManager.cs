@@ -885,7 +885,7 @@ public class GameManager : MonoBehaviour
 
     public bool IsHeartFull()
     {
-        if(clsSaveLoadManager.clsSaveData.nHeart == clsSaveLoadManager.clsSaveData.nMaxHeart)
+        if(clsSaveLoadManager.clsSaveData.nHeart == clsSaveLoadManager.clsSaveData.nMaxHeart + (bHeartOne ? 1 : 0) + (bHeartTwo ? 2 : 0))
         {
             return true;
         }

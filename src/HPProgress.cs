@@ -17,7 +17,7 @@ public class HPProgress : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        fBarLen = rectBar.sizeDelta.y;
+        if (fBarLen == 0) fBarLen = rectBar.sizeDelta.y;
     }
 
     // Update is called once per frame
@@ -42,7 +42,7 @@ public class HPProgress : MonoBehaviour {
 
         float f = fBarLen*c/t;
 
-        if (smooth) {
+        if (smooth && gameObject.activeSelf) {
 
             if (gameObject.activeSelf) {
                 // change fore h
@@ -144,7 +144,7 @@ public class HPProgress : MonoBehaviour {
     void DoChgWhite() {
         StopCoroutine("ChgWhite");
         if (gameObject.activeSelf) {
-            StartCoroutine(ChgWhite(0.1f));
+            StartCoroutine("ChgWhite", 0.1f);
         }
     }
 

@@ -15,6 +15,7 @@ public class IconHeart : MonoBehaviour {
     }
 
     public void SetVal(int n,bool playani=true) {
+        imgHeart.gameObject.SetActive(true);
         switch (n) {
             case 0:// empty
                 imgHeart.color = colorUnactive;

@@ -88,7 +88,7 @@ namespace KnifeGo
             string[] strs = lan.Split(';');
             for (int i = 0; i < strs.Length; i++)
             {
-                var node = CreateLanNode(i, drate, strs[i]);
+                var node = CreateLanNode(lstLanNodes.Count, drate, strs[i]);
                 if (node != null)
                     lstLanNodes.Add(node);
             }

@@ -325,7 +325,7 @@ namespace KnifeGo
             if (rand && lstPosUsed.Count > 0)
             {
                 int repos = 0;
-                for (int i = 0; i < n; i++)
+                for (int i = 0; i < n && lstPosUsed.Count > 0; i++)
                 {
                     repos = Random.Range(0, lstPosUsed.Count);
                     CreateKnifeAtPos(lstPosUsed[repos]);
@@ -353,7 +353,7 @@ namespace KnifeGo
             if (rand && lstPosUsed.Count > 0)
             {
                 int repos = 0;
-                for (int i = 0; i < n; i++)
+                for (int i = 0; i < n && lstPosUsed.Count > 0; i++)
                 {
                     repos = Random.Range(0, lstPosUsed.Count);
                     CreateHinderAtPos(lstPosUsed[repos], hindid);

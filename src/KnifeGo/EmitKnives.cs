@@ -50,6 +50,7 @@ namespace KnifeGo {
 				knife.InitMe (comSource.position, fSRadius, comTarget.position, fTRadius, fForce, fLifeTime, this);
 			}
 
+			CancelInvoke ("FxEnd");
 			Invoke ("FxEnd", fLifeTime);
 		}
 

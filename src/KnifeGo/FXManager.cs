@@ -86,7 +86,7 @@ namespace KnifeGo
             while (dt < t)
             {
                 sptBkColorMask.color = Color.Lerp(cc, deep, dt / t);
-                dt += Time.fixedDeltaTime;
+                dt += Time.unscaledDeltaTime;
                 yield return null;
             }
             sptBkColorMask.color = deep;
@@ -103,7 +103,7 @@ namespace KnifeGo
                 rt = dt / t;
                 Time.timeScale = Mathf.Lerp(fts, lstTimeScales[nCurIdx], rt);
                 sptBkColorMask.color = Color.Lerp(cc, lstSptBkColorMask[nCurIdx], rt);
-                dt += Time.fixedDeltaTime;
+                dt += Time.unscaledDeltaTime;
                 yield return null;
             }
             sptBkColorMask.color = lstSptBkColorMask[nCurIdx];
@@ -139,7 +139,7 @@ namespace KnifeGo
             float dt = 0f;
             while (dt < t)
             {
-                dt += Time.fixedDeltaTime;
+                dt += Time.unscaledDeltaTime;
                 yield return null;
             }
             cb.Invoke();

@@ -1087,7 +1087,7 @@ namespace KnifeGo
 
         public bool IsHeartFull()
         {
-            if(clsSaveLoadManager.clsSaveData.nHeart == clsSaveLoadManager.clsSaveData.nMaxHeart)
+            if(clsSaveLoadManager.clsSaveData.nHeart == clsSaveLoadManager.clsSaveData.nMaxHeart + (bHeartOne ? 1 : 0) + (bHeartTwo ? 2 : 0))
             {
                 return true;
             }

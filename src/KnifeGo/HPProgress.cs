@@ -15,7 +15,7 @@ namespace KnifeGo {
 		int nCur, nTotal;
 
 		void Start() {
-			fBarLen = rectBar.sizeDelta.y;
+			if (fBarLen == 0.0f) fBarLen = rectBar.sizeDelta.y;
 		}
 
 		// Update is called once per frame
@@ -34,7 +34,7 @@ namespace KnifeGo {
 			}
 			float newlen = fBarLen * c / t;
 
-			if (smooth) {
+			if (smooth && this.gameObject.activeSelf) {
 				if (this.gameObject.activeSelf) {
 					StartCoroutine(ChangeForeH(newlen, fChgTime));
 					StartCoroutine(ChangeForeDeltaH(newlen, fChgTime * 2.0f));
@@ -117,7 +117,7 @@ namespace KnifeGo {
 		void DoChgWhite() {
 			StopCoroutine("ChgWhite");
 			if (this.gameObject.activeSelf) { 
-				StartCoroutine(ChgWhite(0.1f));
+				StartCoroutine("ChgWhite", 0.1f);
 			}
 		}
 

@@ -14,6 +14,7 @@ namespace KnifeGo {
 		}
 
 		public void SetVal(int n, bool playani = true) {
+			imgHeart.gameObject.SetActive(true);
 			switch (n) {
 				case 0:
 					imgHeart.color = colorUnactive;

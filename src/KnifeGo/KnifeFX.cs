@@ -33,7 +33,7 @@ namespace KnifeGo
 
         public void ShowLast()
         {
-            objTail.SetActive(true);
+            objLast.SetActive(true);
         }
 
         public void HideFX()

@@ -33,8 +33,9 @@ namespace KnifeGo {
                         UnityEngine.Object.Destroy(lstHeart[i].gameObject);
                     }
                     lstHeart.RemoveRange(m, nMax - m);
-                    this.nCur = c;
+                    this.nCur = Math.Min(nCur, m);
                     this.nMax = m;
+                    SetHeart(c, m);
                 }
                 else {
                     ReCreateHearts(c, m);

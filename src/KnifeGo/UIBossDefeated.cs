@@ -244,7 +244,7 @@ namespace KnifeGo
 
         private IEnumerator ProgressChg(float t, int bdc)
         {
-            int coin = Random.Range(nMinReward, nMaxReward);
+            int coin = Random.Range(nMinReward, nMaxReward + 1);
             if (bdc >= nBossDefeated)
                 GameManager.Inst.AddTomatoOnlyData(coin);
 

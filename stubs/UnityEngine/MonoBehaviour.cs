@@ -38,9 +38,9 @@ namespace UnityEngine
             PlayerLoop.Step(co);
             return co;
         }
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            var co = StartCoroutine((IEnumerator)PlayerLoop.CallMethod(this, methodName, null));
+            var co = StartCoroutine((IEnumerator)PlayerLoop.CallMethod(this, methodName, value));
             co.method = methodName;
             return co;
         }

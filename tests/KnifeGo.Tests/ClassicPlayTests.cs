@@ -47,6 +47,7 @@ namespace KnifeGo.Tests
         {
             using var device = Playing();
             device.ClearStage();
+            Assert.True(Gm.clsCurKnife.GetKnifeFX().objLast.activeSelf);
             device.Player.Wait(0.2f);
             Assert.Equal(1, Gm.clsSaveLoadManager.clsSaveData.nMaxStage);
             Assert.True(Gm.clsSaveLoadManager.clsSaveData.nMaxScore > 0);
@@ -104,6 +105,11 @@ namespace KnifeGo.Tests
             Assert.Contains("Game/Stage: STAGE 6", screen);
             Assert.Contains("heart (show x4)", screen);
             Assert.DoesNotContain("BossDefeated", screen);
+
+            // fewer hearts, fewer of them full
+            Gm.clsUIGame.SetHeart(2, 3);
+            device.Player.Wait(0.1f);
+            Assert.Contains("heart (show x2, hide)", device.Screen);
         }
 
         [Fact]

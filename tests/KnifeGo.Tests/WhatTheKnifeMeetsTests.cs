@@ -107,5 +107,27 @@ namespace KnifeGo.Tests
             Assert.Null(atTop.transform.parent);
             Assert.Single(Gm.transKnivesOnTarget.GetComponentsInChildren<Knife>());
         }
+
+        [Fact]
+        public void AScriptThatPlacesAKnifeBeforeItsTurnsStillRunsEachTurnInOrder()
+        {
+            using var device = new Device();
+            device.Launch();
+            Gm.clsDBTabs.GetBossDatas().Find(b => b.id == 5).lv_script = "Kc,0;+c,1,90;-c,1,90;r,0;cc,5";
+            Gm.clsUIManager.OnShowUIGame(5, 1);
+            var circle = Gm.clsCircleSpin.transform;
+            float before = circle.eulerAngles.z, least = 0f, most = 0f;
+            for (int i = 0; i < 240; i++)
+            {
+                device.Player.Wait(PlayerLoop.FrameTime);
+                float turn = Mathf.DeltaAngle(before, circle.eulerAngles.z);
+                before = circle.eulerAngles.z;
+                least = System.Math.Min(least, turn);
+                most = System.Math.Max(most, turn);
+            }
+            Assert.Single(Gm.transKnivesOnTarget.GetComponentsInChildren<Knife>());
+            // clockwise, then back the other way
+            Assert.True(least < -1f && most > 1f, least + " " + most);
+        }
     }
 }
