@@ -81,7 +81,7 @@ namespace KnifeGo
 		void CreateSave() {
 			if (File.Exists (Application.persistentDataPath + "/save.dat") == false){
 				BinaryFormatter bf = new BinaryFormatter ();
-				FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Create);
+				using FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Create);
 
 				CreateSaveData ();
 
@@ -100,14 +100,14 @@ namespace KnifeGo
 				//detect exist, overwrite
 				if (File.Exists (Application.persistentDataPath + "/save.dat") == true) {
 					BinaryFormatter bf = new BinaryFormatter ();
-					FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Open);
+					using FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Open);
 
 					//write current data to file
 					bf.Serialize (file, clsSaveData);
 					file.Close ();
 				} else {
 					BinaryFormatter bf = new BinaryFormatter ();
-					FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Create);
+					using FileStream file = File.Open (Application.persistentDataPath + "/save.dat", FileMode.Create);
 
 					//write current data to file
 					bf.Serialize (file, clsSaveData);
@@ -176,7 +176,7 @@ namespace KnifeGo
 			}
 
 			//set
-			clsSaveData.dicPlayerKnives = new Dictionary<int, int>(clsSaveDataOld.dicPlayerKnives);
+			clsSaveData.dicPlayerKnives = clsSaveDataOld.dicPlayerKnives == null ? null : new Dictionary<int, int>(clsSaveDataOld.dicPlayerKnives);
 
 			InitDicMisc();
 		}
@@ -189,12 +189,12 @@ namespace KnifeGo
 				//delete save file and dataset
 				DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
 				dir.Delete(true);
+				dir.Create();
 
 				//create a new
 				CreateSave ();
 
 				nRet = 2;
-				LoadEnd (nRet, cb);
 			}catch{
 				//in this case, priority is gameplay OK
 				if (clsSaveData == null) {
@@ -206,7 +206,9 @@ namespace KnifeGo
 				//callback and load handled
 				nRet = 2;
 				LoadEnd (nRet, cb);
+				return;
 			}
+			LoadEnd (nRet, cb);
 		}
 		void TryLoadOld(Action<int> cb){
 			FileStream file = null;
@@ -234,15 +236,15 @@ namespace KnifeGo
 					CreateSave ();
 					nRet = 1;
 				}
-
-				LoadEnd (nRet, cb);
 			} catch {
 				if (file != null) {
 					file.Close ();
 				}
 
 				JustCreatNew (cb);
+				return;
 			}
+			LoadEnd (nRet, cb);
 		}
 
 		//return value - 0 : load success, 1 : first time, 2 : file corrupt and recreate save file
@@ -304,8 +306,6 @@ namespace KnifeGo
 					CreateSave ();
 					nRet = 1;
 				}
-
-				LoadEnd (nRet, cb);
 			} catch {
 				if (file != null) {
 					file.Close ();
@@ -316,7 +316,9 @@ namespace KnifeGo
 				//so in current version, the old save file is occur crash
 				//so we need to load old save file and initial new save file - UpdateSaveData()
 				TryLoadOld (cb);
+				return;
 			}
+			LoadEnd (nRet, cb);
 		}
 
 		void LoadEnd(int ret, Action<int> cb){

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using KnifeGo.DBClass;
@@ -56,7 +57,7 @@ namespace KnifeGo {
         }
 
         public void LoadData(int idx) {
-            this.txtTPlayerKnivesCount.text = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.Count.ToString() + "/" +
+            this.txtTPlayerKnivesCount.text = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.Count(item => item.Value >= GameManager.Inst.clsDBTabs.GetAdKnifeCost(item.Key)).ToString() + "/" +
                 this.nTotalEnableKnives.ToString();
 
             List<KnivesData> lstKnivesData = GameManager.Inst.clsDBTabs.dicKnivesData[idx];
@@ -110,7 +111,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cnt, lstKnivesData.Count, "Knives Unlocked");
+                    UpdatePageProgress(cnt, _data.Count, "Knives Unlocked");
                     break;
 
                 case 1:
@@ -145,7 +146,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmc, lstKnivesData.Count, "Knives Unlocked");
+                    UpdatePageProgress(cmc, _data.Count, "Knives Unlocked");
                     break;
 
                 case 3:
@@ -177,7 +178,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cma, lstKnivesData.Count, "Knives Unlocked");
+                    UpdatePageProgress(cma, _data.Count, "Knives Unlocked");
                     break;
 
                 case 4:
@@ -201,7 +202,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmb, lstKnivesData.Count, "Knives Acquired");
+                    UpdatePageProgress(cmb, _data.Count, "Knives Acquired");
                     break;
 
                 default:
@@ -225,7 +226,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmd, lstKnivesData.Count, "Stages Cleared");
+                    UpdatePageProgress(cmd, _data.Count, "Stages Cleared");
                     break;
             }
 

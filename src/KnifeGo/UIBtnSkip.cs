@@ -128,6 +128,7 @@ namespace KnifeGo
         public void ShowMe()
         {
             ShowMe(nSkipStage, dtLaskSkipTime, nBossID, nMaxStage);
+            if ((DateTime.Now - dtLaskSkipTime).TotalSeconds > nCDSec) return;
             float f = (float)nSec / (float)nCDSec;
             clsSpinPortal.ShowMe(f);
         }

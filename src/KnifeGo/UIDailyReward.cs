@@ -30,7 +30,7 @@ namespace KnifeGo {
 			btnAds.interactable = false;
 			if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc.ContainsKey("DailyReward")) {
 				string[] vals = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["DailyReward"].Split(',');
-				System.DateTime lastdt = System.DateTime.Parse(vals[0]);
+				System.DateTime.TryParse(vals[0], out System.DateTime lastdt);
 				nIdx = int.Parse(vals[1]);
 				float count = (float)System.DateTime.Now.Subtract(lastdt).TotalMinutes;
 				if (IsNewDay(lastdt)) {

@@ -18,6 +18,7 @@ namespace Stubs
             Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.instance = null;
             UnityEngine.SceneManagement.SceneManager.Loaded.Clear();
             UnityEngine.Application.OpenedURLs.Clear();
+            UnityEngine.Application.madeDataPath = null;
             UnityEngine.AudioSource.Played.Clear();
             UnityEngine.Handheld.VibrateCount = 0;
             UnityEngine.Input.acceleration = UnityEngine.Vector3.zero;

@@ -43,6 +43,8 @@ namespace UnityEngine
         /// <summary>The URLs the game asked to open, in order.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
 
+        // the folder is made once a launch, as the engine does at start; a folder deleted later stays gone
+        internal static string madeDataPath;
         public static string persistentDataPath
         {
             get
@@ -50,7 +52,7 @@ namespace UnityEngine
                 string p = Environment.GetEnvironmentVariable("KNIFEGO_DATA_PATH");
                 if (string.IsNullOrEmpty(p))
                     p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "KnifeGo");
-                Directory.CreateDirectory(p);
+                if (p != madeDataPath) { Directory.CreateDirectory(p); madeDataPath = p; }
                 return p;
             }
         }

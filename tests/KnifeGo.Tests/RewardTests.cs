@@ -61,6 +61,12 @@ namespace KnifeGo.Tests
             device.Click("Claim");
             Assert.Equal(100, Save.nApple);
             Assert.EndsWith(",0", Save.dicMisc["DailyReward"]);
+
+            // a day written under another region's date format
+            Prepare(device, s => s.dicMisc["DailyReward"] = "17.12.2026 08:30:00,2");
+            device.Launch();
+            Assert.Contains("panels: Main, DailyReward", device.Screen);
+            Assert.Contains("[Day2/State] tick", device.Screen);
         }
 
         static int LitLight() => Gm.clsUIReward.lstLights.FindIndex(l => l.color == Gm.clsUIReward.lstColor[1]);

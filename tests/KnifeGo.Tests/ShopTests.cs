@@ -37,7 +37,7 @@ namespace KnifeGo.Tests
             Tab(device, "Apples");
             screen = device.Screen;
             Assert.Contains("Shop/ListName: APPLE KNIVES", screen);
-            Assert.Contains("Progress/PageProgress: 1/14 Knives Unlocked", screen);
+            Assert.Contains("Progress/PageProgress: 1/13 Knives Unlocked", screen);
             Assert.Contains("[ShopRow] 1/Need/Apples: 100", screen);
             Assert.DoesNotContain("[ShopRow] 13", screen);
 
@@ -120,7 +120,7 @@ namespace KnifeGo.Tests
             Assert.Contains("WeaponUnlock/Info: Cleaver", device.Screen);
             device.Click("Use");
             Assert.Equal(2, Save.nCurKnifeID);
-            Assert.Contains("Progress/PageProgress: 2/14 Knives Unlocked", device.Screen);
+            Assert.Contains("Progress/PageProgress: 2/13 Knives Unlocked", device.Screen);
 
             device.Click("[ShopRow] 3");
             Assert.Contains("Dialog/Comment: Not enough apples.", device.Screen);

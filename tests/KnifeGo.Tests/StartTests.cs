@@ -67,5 +67,22 @@ namespace KnifeGo.Tests
             Assert.Equal(0, saved.nCurKnifeID);
             Assert.True(saved.dicPlayerKnives.ContainsKey(0));
         }
+
+        [Fact]
+        public void AnOlderSaveIsCarriedOverEvenWithoutItsKnives()
+        {
+            using var device = new Device();
+            using (var file = File.Create(device.SaveFile))
+            {
+#pragma warning disable SYSLIB0011
+                new BinaryFormatter().Serialize(file, new SaveDataBase { nApple = 77, nMaxHeart = 4, bRightHandOn = true });
+#pragma warning restore SYSLIB0011
+            }
+            device.Launch();
+
+            Assert.Contains("TopBar/Apples: 77", device.Screen);
+            Assert.Contains("[Knife/CurKnife] knife_0", device.Screen);
+            Assert.Equal(1, GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives[0]);
+        }
     }
 }
