@@ -269,7 +269,7 @@ namespace KnifeGo
                 string[] splitStr = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["ClassicSkipData"].Split(',');
 
                 int id = int.Parse(splitStr[0]);
-                System.DateTime dt = System.DateTime.Parse(splitStr[1]);
+                System.DateTime.TryParse(splitStr[1], out System.DateTime dt);
 
                 int price = int.Parse(splitStr[2]);
                 int stage = int.Parse(splitStr[3]);

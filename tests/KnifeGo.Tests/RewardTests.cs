@@ -194,6 +194,12 @@ namespace KnifeGo.Tests
             device.Player.Wait(3f);
             Assert.DoesNotContain("SKIP TO STAGE", device.Screen);
             Assert.EndsWith(",10000,0", Save.dicMisc["ClassicSkipData"]);
+
+            // a time written under another region's date format
+            Prepare(device, s => s.dicMisc["ClassicSkipData"] = "0,17.12.2026 08:30:00,10003,21");
+            device.Launch();
+            Assert.DoesNotContain("SKIP TO STAGE", device.Screen);
+            Assert.EndsWith(",10000,0", Save.dicMisc["ClassicSkipData"]);
         }
 
         [Fact]
