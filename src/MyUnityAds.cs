@@ -131,7 +131,7 @@ public class MyUnityAds : MonoBehaviour
 
     public void ClearAds()
     {
-        CancelInvoke("TimelyRequest");
+        CancelInvoke("CheckState");
         if (clsADMgr != null)
         {
             clsADMgr.SetFlagClear(8);

@@ -232,8 +232,10 @@ namespace KnifeGo
 			};
 			lstInterAd[idx].InterstitialAdDidFailWithError = (error) =>
 			{
-				// Clearing the flag on failure lets the next timer pass request this slot again.
+				// Clearing the flag on failure lets the next timer pass request this slot again,
+				// with a new ad; the failed one is released.
 				UpdateInterFlag(idx, false);
+				tAds.Dispose();
 				OnMsgOut(error);
 			};
 			lstInterAd[idx].InterstitialAdWillLogImpression = () =>
@@ -362,6 +364,7 @@ namespace KnifeGo
 			rv.RewardedVideoAdDidFailWithError = (error) =>
 			{
 				UpdateRVFlag(idx, false);
+				rv.Dispose();
 				OnMsgOut("RV Error: " + error);
 			};
 			rv.RewardedVideoAdWillLogImpression = () =>

@@ -195,10 +195,14 @@ namespace KnifeGo
             {
                 return;
             }
-            dtIntCDTime = DateTime.Now;
 
             int audlist = clsMyAudience.GetLoadedInterIdx();
             int admoblist = clsMyAdmob.GetLoadedInterIdx();
+            if (audlist == -1 && admoblist == -1)
+            {
+                return;
+            }
+            dtIntCDTime = DateTime.Now;
             if (isOverTime)
             {
                 if (admoblist == 0)
@@ -382,7 +386,7 @@ namespace KnifeGo
                 {
                     ShowRVAudience(cb);
                 }
-                else if (clsMyAdmob.GetLoadedRVIdx() == 0)
+                else if (clsMyAdmob.GetLoadedRVIdx() != -1)
                 {
                     ShowRVAdmob(cb);
                 }
@@ -642,6 +646,7 @@ namespace KnifeGo
             ShowRewardVideo("rw_1", (ret) =>
                  {
                      cb?.Invoke(ret);
+                     if (!ret) return;
                      clsMyTalkingData.RunEvent("done_reward_4_life");
                      if (!isOverTime)
                      {
@@ -1001,7 +1006,7 @@ namespace KnifeGo
                     int flag = int.Parse(kbi2d[2]);
                     if (flag == 0)
                     {
-                        DateTime dt = DateTime.Parse(kbi2d[0]);
+                        DateTime.TryParse(kbi2d[0], out DateTime dt);
                         TimeSpan ts = DateTime.Now - dt;
                         int count = int.Parse(kbi2d[1]);
                         count++;

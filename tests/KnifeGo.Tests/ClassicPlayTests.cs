@@ -87,11 +87,14 @@ namespace KnifeGo.Tests
             device.Player.Wait(2f);
             var boss = Gm.clsCircleSpin.GetComponent<SpriteRenderer>().sprite;
             Assert.Equal("boss_" + Gm.nBossID, boss.name);
+            // the first boss's time, written under another region's date format
+            Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossKilledIn2Days"] = "17.12.2026 08:30:00,3,0";
 
             device.ClearStage();
             device.Player.Wait(Gm.gameOverUIDelay + 1f);
             string screen = device.Screen;
             Assert.Contains("BossDefeated", screen);
+            Assert.EndsWith(",4,1", Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossKilledIn2Days"]);
             Assert.True(screen.Contains("buttons: AdHeart | Next"), screen);
             Assert.Equal("1", Gm.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"]);
 
