@@ -113,11 +113,11 @@ public class GameManager : MonoBehaviour
 
         if(Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
         {
-            objTestLvScript.IninMe(true);
+            objTestLvScript.InitMe(true);
         }
         else
         {
-            objTestLvScript.IninMe(false);
+            objTestLvScript.InitMe(false);
         }        
 
         clsHinderLib.InitMe();        
@@ -274,7 +274,7 @@ public class GameManager : MonoBehaviour
 
         if (clsSaveLoadManager.clsSaveData.nStage % 5 == 0)
         {
-            clsBossAni.AniBegin(delegate()
+            clsBossAni.AniBegin(() =>
             {
                 this.ContinueFromCheckIsBoss();
             });
@@ -523,7 +523,7 @@ public class GameManager : MonoBehaviour
             knife.bladeCol.enabled = false;
             knife.handleCol.enabled = true;
 
-            knife.transform.localPosition = new Vector3(pos.x, pos.y, pos.z);
+            knife.transform.localPosition = pos;
             knife.transform.rotation = rot;
             knife.transform.Rotate(0, 0, 180, Space.Self);
             knife.transform.Translate(0, 0.25f, 0, Space.Self);
@@ -620,7 +620,7 @@ public class GameManager : MonoBehaviour
     {
         if (nBossID >= 10000 && clsSaveLoadManager.clsSaveData.nStage % 5 != 0)
         {
-            clsCircleSpin.AddExplosion(pos, clsUIGame.GetHP() == 2 ? true : false);
+            clsCircleSpin.AddExplosion(pos, clsUIGame.GetHP() == 2);
         }
     }    
 
@@ -643,7 +643,7 @@ public class GameManager : MonoBehaviour
 
         if (nBossID >= 10000 && clsSaveLoadManager.clsSaveData.nStage % 5 != 0)
         {
-            clsCircleSpin.AddCrack(hitpos, rot, clsUIGame.GetHP() == 2 ? true : false);
+            clsCircleSpin.AddCrack(hitpos, rot, clsUIGame.GetHP() == 2);
         }
 
         bool ret = clsUIGame.SubHPVal(1);
@@ -957,13 +957,13 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void PlaySnd(AudioClip ac, float tlong = 1f, float delay = 0f)
+    public void PlaySnd(AudioClip ac, float volume = 1f, float delay = 0f)
     {
         if (clsSaveLoadManager.clsSaveData.bSoundOn == true)
         {
             GameObject objPlayer = Instantiate(preSndPlayer, this.transform) as GameObject;
             SoundPlayer player = objPlayer.GetComponent<SoundPlayer>();
-            player.PlaySound(ac, tlong, delay);
+            player.PlaySound(ac, volume, delay);
         }
     }
 

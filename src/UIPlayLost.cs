@@ -23,94 +23,94 @@ public class UIPlayLost : AniUI
         txtScore.text = "SCORE " + GameManager.Inst.clsSaveLoadManager.clsSaveData.nScore.ToString();
         txtStage.text = "STAGE " + nStage.ToString();
 
-        int nPp = 0;
+        int nBeatPercent = 0;
         switch(GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage - 1)
         {
             case -1:
             case 0:
-                nPp = 0;
+                nBeatPercent = 0;
                 break;
             case 1:
             case 2:
-                nPp = 1;
+                nBeatPercent = 1;
                 break;
             case 3:
-                nPp = 3;
+                nBeatPercent = 3;
                 break;
             case 4:
-                nPp = 4;
+                nBeatPercent = 4;
                 break;
             case 5:
-                nPp = 6;
+                nBeatPercent = 6;
                 break;
             case 6:
             case 7:
-                nPp = 8;
+                nBeatPercent = 8;
                 break;
             case 8:
-                nPp = 11;
+                nBeatPercent = 11;
                 break;
             case 9:
-                nPp = 13;
+                nBeatPercent = 13;
                 break;
             case 10:
-                nPp = 18;
+                nBeatPercent = 18;
                 break;
             case 11:
-                nPp = 21;
+                nBeatPercent = 21;
                 break;
             case 12:
-                nPp = 27;
+                nBeatPercent = 27;
                 break;
             case 13:
-                nPp = 31;
+                nBeatPercent = 31;
                 break;
             case 14:
-                nPp = 34;
+                nBeatPercent = 34;
                 break;
             case 15:
-                nPp = 45;
+                nBeatPercent = 45;
                 break;
             case 16:
-                nPp = 53;
+                nBeatPercent = 53;
                 break;
             case 17:
-                nPp = 57;
+                nBeatPercent = 57;
                 break;
             case 18:
-                nPp = 66;
+                nBeatPercent = 66;
                 break;
             case 19:
-                nPp = 75;
+                nBeatPercent = 75;
                 break;
             case 20:
-                nPp = 87;
+                nBeatPercent = 87;
                 break;
             case 21:
-                nPp = 89;
+                nBeatPercent = 89;
                 break;
             case 22:
-                nPp = 92;
+                nBeatPercent = 92;
                 break;
             case 23:
-                nPp = 94;
+                nBeatPercent = 94;
                 break;
             case 24:
-                nPp = 97;
+                nBeatPercent = 97;
                 break;
             case 25:
-                nPp = 98;
+                nBeatPercent = 98;
                 break;
             case 26:
             case 27:
             case 28:
-                nPp = 99;
+                nBeatPercent = 99;
                 break;
             default:
-                nPp = 100;
+                nBeatPercent = 100;
                 break;
         }
-        txtTitle.text = "BEAT " + nPp.ToString() + "% PLAYER";
+        txtTitle.text = "BEAT " + nBeatPercent.ToString() + "% PLAYER";
 
         base.OnAniIn(cb);
     }

@@ -187,11 +187,11 @@ namespace KnifeGo
 			//Menu and Editor.
 			if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 			{
-				objTestLvScript.IninMe(true);
+				objTestLvScript.InitMe(true);
 			}
 			else
 			{
-				objTestLvScript.IninMe(false);
+				objTestLvScript.InitMe(false);
 			}
 
             clsHinderLib.InitMe();
@@ -658,7 +658,7 @@ namespace KnifeGo
 				knife.bladeCol.enabled = false;
 				knife.handleCol.enabled = true;
 
-                knife.transform.localPosition = new Vector3(pos.x, pos.y, pos.z);
+                knife.transform.localPosition = pos;
                 knife.transform.rotation = rot;
                 knife.transform.Rotate(0,0,180, Space.Self);
                 knife.transform.Translate(0, 0.25f, 0, Space.Self);
@@ -747,7 +747,7 @@ namespace KnifeGo
         {
             if(nBossID >= 10000 && clsSaveLoadManager.clsSaveData.nStage % 5 != 0)
             {
-                bool danger = clsUIGame.GetHP() == 2 ? true : false;
+                bool danger = clsUIGame.GetHP() == 2;
                 clsCircleSpin.AddExplosion(pos, danger);
             }
         }
@@ -817,7 +817,7 @@ namespace KnifeGo
 
             if(nBossID >= 10000 && clsSaveLoadManager.clsSaveData.nStage % 5 != 0)
             {
-                bool danger = clsUIGame.GetHP() == 2 ? true : false;
+                bool danger = clsUIGame.GetHP() == 2;
                 clsCircleSpin.AddCrack(hitpos, rot, danger);
             }
 
@@ -1184,13 +1184,13 @@ namespace KnifeGo
 			}
 		}
 
-		public void PlaySnd(AudioClip ac, float tlong = 1f, float delay = 0f)
+		public void PlaySnd(AudioClip ac, float volume = 1f, float delay = 0f)
 		{
 			if (clsSaveLoadManager.clsSaveData.bSoundOn)
 			{
 				GameObject goSndPlayer = Instantiate(preSndPlayer, transform);
 				SoundPlayer soundPlayer = goSndPlayer.GetComponent<SoundPlayer>();
-				soundPlayer.PlaySound(ac, tlong, delay);
+				soundPlayer.PlaySound(ac, volume, delay);
 			}
 		}
 

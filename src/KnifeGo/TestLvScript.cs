@@ -25,7 +25,7 @@ namespace KnifeGo {
 
         string sUDID = string.Empty;
 
-        public void IninMe(bool show) {
+        public void InitMe(bool show) {
             this.clsInputField.gameObject.SetActive(false);
             this.txtInfo.gameObject.SetActive(false);
 

@@ -232,7 +232,7 @@ namespace KnifeGo
                     GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"] = "0";
 
                 int val = int.Parse(GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["BossDefeated"]);
-                float w = (rectProgressMask.rect.width / nBossDefeated) * (float)(val);
+                float w = (rectProgressMask.rect.width / nBossDefeated) * val;
                 rectProgress0.sizeDelta = new Vector2(w, rectProgress0.rect.height);
                 rectProgress1.sizeDelta = new Vector2(w, rectProgress1.rect.height);
 
@@ -249,7 +249,7 @@ namespace KnifeGo
                 GameManager.Inst.AddTomatoOnlyData(coin);
 
             float dt = 0;
-            float w = (rectProgressMask.rect.width / nBossDefeated) * (float)(bdc);
+            float w = (rectProgressMask.rect.width / nBossDefeated) * bdc;
             Vector2 frm = rectProgress0.sizeDelta;
             Vector2 to = new Vector2(w, rectProgress0.rect.height);
             while (dt < t)

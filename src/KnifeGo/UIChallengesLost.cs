@@ -37,15 +37,15 @@ namespace KnifeGo
             imgBossHead.sprite = GameManager.Inst.clsDBTabs.GetBossSprite(bossid);
             txtBossName.text = "Boss " + GameManager.Inst.clsDBTabs.GetBossName(bossid);
 
-            int db = GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage;
-            if (db == 1) db = 0; // 第一次就被擊敗，有機率是0
+            int nBeatPercent = GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage;
+            if (nBeatPercent == 1) nBeatPercent = 0; // 第一次就被擊敗，有機率是0
             else
             {
-                db = db * 5 + UnityEngine.Random.Range(-3, 3); // 因為人體是最後一關，所以x5%比較符合，只有一台設備所以不用考慮Count等問題
-                if (db < 1) db = 1;
-                if (db > 99) db = 99;
+                nBeatPercent = nBeatPercent * 5 + UnityEngine.Random.Range(-3, 3); // 因為人體是最後一關，所以x5%比較符合，只有一台設備所以不用考慮Count等問題
+                if (nBeatPercent < 1) nBeatPercent = 1;
+                if (nBeatPercent > 99) nBeatPercent = 99;
             }
-            txtTitle.text = "BEAT " + db.ToString() + "% PLAYER"; // 打敗了n%的人
+            txtTitle.text = "BEAT " + nBeatPercent.ToString() + "% PLAYER"; // 打敗了n%的人
 
             starIdx = 0;
             CancelInvoke();

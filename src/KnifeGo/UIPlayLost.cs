@@ -28,68 +28,68 @@ namespace KnifeGo
             txtScore.text = "SCORE " + GameManager.Inst.clsSaveLoadManager.clsSaveData.nScore;
             txtStage.text = "STAGE " + stage;
 
-            int nPreStage = GameManager.Inst.clsSaveLoadManager.clsSaveData.nStage - 1;
-            switch (nPreStage)
+            int nBeatPercent;
+            switch (stage - 1)
             {
                 case -1:
                 case 0:
-                    stage = 0; break;
+                    nBeatPercent = 0; break;
                 case 1:
                 case 2:
-                    stage = 1; break;
+                    nBeatPercent = 1; break;
                 case 3:
-                    stage = 3; break;
+                    nBeatPercent = 3; break;
                 case 4:
-                    stage = 4; break;
+                    nBeatPercent = 4; break;
                 case 5:
                 case 6:
-                    stage = 6; break;
+                    nBeatPercent = 6; break;
                 case 7:
-                    stage = 8; break;
+                    nBeatPercent = 8; break;
                 case 8:
-                    stage = 11; break;
+                    nBeatPercent = 11; break;
                 case 9:
-                    stage = 13; break;
+                    nBeatPercent = 13; break;
                 case 10:
-                    stage = 18; break;
+                    nBeatPercent = 18; break;
                 case 11:
-                    stage = 21; break;
+                    nBeatPercent = 21; break;
                 case 12:
-                    stage = 27; break;
+                    nBeatPercent = 27; break;
                 case 13:
-                    stage = 31; break;
+                    nBeatPercent = 31; break;
                 case 14:
-                    stage = 34; break;
+                    nBeatPercent = 34; break;
                 case 15:
-                    stage = 45; break;
+                    nBeatPercent = 45; break;
                 case 16:
-                    stage = 53; break;
+                    nBeatPercent = 53; break;
                 case 17:
-                    stage = 57; break;
+                    nBeatPercent = 57; break;
                 case 18:
-                    stage = 66; break;
+                    nBeatPercent = 66; break;
                 case 19:
-                    stage = 75; break;
+                    nBeatPercent = 75; break;
                 case 20:
-                    stage = 87; break;
+                    nBeatPercent = 87; break;
                 case 21:
-                    stage = 89; break;
+                    nBeatPercent = 89; break;
                 case 22:
-                    stage = 92; break;
+                    nBeatPercent = 92; break;
                 case 23:
-                    stage = 94; break;
+                    nBeatPercent = 94; break;
                 case 24:
-                    stage = 97; break;
+                    nBeatPercent = 97; break;
                 case 25:
-                    stage = 98; break;
+                    nBeatPercent = 98; break;
                 case 26:
                 case 27:
                 case 28:
-                    stage = 99; break;
+                    nBeatPercent = 99; break;
                 default:
-                    stage = 100; break;
+                    nBeatPercent = 100; break;
             }
-            txtTitle.text = "BEAT " + stage + "% PLAYER";
+            txtTitle.text = "BEAT " + nBeatPercent + "% PLAYER";
 
             base.OnAniIn(cb);
         }
