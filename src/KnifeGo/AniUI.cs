@@ -37,7 +37,7 @@ namespace KnifeGo {
 				}
 			} else {
 				if (gameObject.activeSelf) {
-					OnAniOut(delegate() {
+					OnAniOut(() => {
 						gameObject.SetActive(false);
 						if (cb != null) {
 							cb();

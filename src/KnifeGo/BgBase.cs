@@ -3,8 +3,6 @@ using UnityEngine;
 namespace KnifeGo {
 	public class BgBase : MonoBehaviour {
 
-		public BgBase() { }
-
 		public virtual void InitMe() {
 			gameObject.SetActive(true);
 		}

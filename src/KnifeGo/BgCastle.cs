@@ -2,6 +2,5 @@ using UnityEngine;
 
 namespace KnifeGo {
 	public class BgCastle : BgBase {	
-		public BgCastle() { }
 	}
 }

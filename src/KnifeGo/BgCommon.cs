@@ -9,8 +9,6 @@ namespace KnifeGo {
 
 		int nCurIdx;
 
-		public BgCommon() { }
-
 		public override void InitMe() {
 			if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc.ContainsKey("CommonBkIdx")) { 
 				nCurIdx = int.Parse(GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["CommonBkIdx"]);

@@ -9,7 +9,7 @@ namespace KnifeGo {
 		}
 
 		public override void OnShakeSmall() {
-			lstRig2Ds.ForEach(delegate (Rigidbody2D item) {
+			lstRig2Ds.ForEach((item) => {
 				float pow = Random.Range(1.0f, 3.0f);
 				if (Random.Range(0, 2) == 0) {
 					item.AddTorque(pow);
@@ -21,7 +21,7 @@ namespace KnifeGo {
 		}
 
 		public override void OnShakeBig() {
-			lstRig2Ds.ForEach(delegate (Rigidbody2D item) {
+			lstRig2Ds.ForEach((item) => {
 				float pow = Random.Range(8.0f, 12.0f);
 				if (Random.Range(0, 2) == 0) {
 					item.AddTorque(pow);
@@ -33,7 +33,7 @@ namespace KnifeGo {
 		}
 
 		public override void OnShakeStop() {
-			lstRig2Ds.ForEach(delegate (Rigidbody2D item) {
+			lstRig2Ds.ForEach((item) => {
 			});
 			base.OnShakeStop();
 		}

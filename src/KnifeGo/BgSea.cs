@@ -5,8 +5,6 @@ namespace KnifeGo {
 	public class BgSea : BgBase {
 		public List<Animator> lstAnis;
 
-		public BgSea() { }
-
 		void OnEnable() {
 			RandomSeaGrassAni();
 		}
@@ -22,7 +20,7 @@ namespace KnifeGo {
 		}
 
 		void RandomSeaGrassAni() {
-			lstAnis.ForEach(delegate (Animator item) {
+			lstAnis.ForEach((item) => {
 				item.SetTrigger("RunAni" + Random.Range(0, 7));
 			});
 		}

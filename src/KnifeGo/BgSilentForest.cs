@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace KnifeGo {
 	public class BgSilentForest : BgBase {
-		public BgSilentForest() { }
 	}
 
 }

@@ -177,31 +177,26 @@ namespace KnifeGo
                 }
                 if (cmd != LanCommand.UnKnow)
                 {
-                    LanNode ln = new LanNode() { lanCmd = cmd, nIdx = idx, fMin = float.Parse(strs[1]), fMax = float.Parse(strs[2]), fSpeed = float.Parse(strs[3]) * drate };
-                    return ln;
+                    return new LanNode() { lanCmd = cmd, nIdx = idx, fMin = float.Parse(strs[1]), fMax = float.Parse(strs[2]), fSpeed = float.Parse(strs[3]) * drate };
                 }
             }
             else if (strs.Length == 3)
             {
                 if (strs[0] == "*")
                 {
-                    LanNode ln = new LanNode() { lanCmd = LanCommand.Stop, nIdx = idx, fMin = float.Parse(strs[1]), fMax = float.Parse(strs[2]) };
-                    return ln;
+                    return new LanNode() { lanCmd = LanCommand.Stop, nIdx = idx, fMin = float.Parse(strs[1]), fMax = float.Parse(strs[2]) };
                 }
                 if (strs[0] == "+c")
                 {
-                    LanNode ln = new LanNode() { lanCmd = LanCommand.ClockWiseConst, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) * drate };
-                    return ln;
+                    return new LanNode() { lanCmd = LanCommand.ClockWiseConst, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) * drate };
                 }
                 if (strs[0] == "-c")
                 {
-                    LanNode ln = new LanNode() { lanCmd = LanCommand.AntiClockWiseConst, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) * drate };
-                    return ln;
+                    return new LanNode() { lanCmd = LanCommand.AntiClockWiseConst, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) * drate };
                 }
                 if (strs[0] == "s")
                 {
-                    LanNode ln = new LanNode() { lanCmd = LanCommand.Swing, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) };
-                    return ln;
+                    return new LanNode() { lanCmd = LanCommand.Swing, nIdx = idx, fMin = float.Parse(strs[1]), fSpeed = float.Parse(strs[2]) };
                 }
 
                 int min = int.Parse(strs[1]);
@@ -249,14 +244,11 @@ namespace KnifeGo
                 switch (strs[0])
                 {
                     case "r":
-                        LanNode ln = new LanNode() { lanCmd = LanCommand.Return, nIdx = idx, nJump = int.Parse(strs[1]) };
-                        return ln;
+                        return new LanNode() { lanCmd = LanCommand.Return, nIdx = idx, nJump = int.Parse(strs[1]) };
                     case "Fc":
-                        LanNode ln_0 = new LanNode() { lanCmd = LanCommand.ForeConst, nIdx = idx, fMin = float.Parse(strs[1]) };
-                        return ln_0;
+                        return new LanNode() { lanCmd = LanCommand.ForeConst, nIdx = idx, fMin = float.Parse(strs[1]) };
                     case "*c":
-                        LanNode ln1 = new LanNode() { lanCmd = LanCommand.StopConst, nIdx = idx, fMin = float.Parse(strs[1]) };
-                        return ln1;
+                        return new LanNode() { lanCmd = LanCommand.StopConst, nIdx = idx, fMin = float.Parse(strs[1]) };
                     case "kc":
                         if (aSetKnife != null)
                         {

@@ -74,12 +74,12 @@ namespace KnifeGo
                 float f360split = -360f / RandomPosNum;
                 for (int i = 1; i < RandomPosNum; i++)
                 {
-                    GameObject gj = new GameObject("RandomPos");
-                    gj.transform.parent = transRandomPoints;
-                    gj.transform.position = transFirstPos.position;
-                    gj.transform.rotation = transFirstPos.rotation;
-                    gj.transform.RotateAround(transform.position, Vector3.forward, f360split * i);
-                    lstRandomPos.Add(gj.transform);
+                    GameObject go = new GameObject("RandomPos");
+                    go.transform.parent = transRandomPoints;
+                    go.transform.position = transFirstPos.position;
+                    go.transform.rotation = transFirstPos.rotation;
+                    go.transform.RotateAround(transform.position, Vector3.forward, f360split * i);
+                    lstRandomPos.Add(go.transform);
                 }
                 lstPosUsed = new List<int>();
             }
@@ -143,7 +143,7 @@ namespace KnifeGo
             {
                 ClearHinderCache();
             }
-            int TempIdx = nNormalTargetIdx;
+            int nTargetIdx = nNormalTargetIdx;
             nNormalTargetIdx = -1;
 
             if (!isReady)
@@ -174,18 +174,18 @@ namespace KnifeGo
                 }
                 else
                 {
-                    if (mod == 0 || TempIdx == -1)
+                    if (mod == 0 || nTargetIdx == -1)
                     {
                         if (stage == 0)
                         {
-                            TempIdx = 0;
+                            nTargetIdx = 0;
                         }
                         else
                         {
-                            TempIdx = Random.Range(0, lstSptNormals.Count);
+                            nTargetIdx = Random.Range(0, lstSptNormals.Count);
                         }
                     }
-                    nNormalTargetIdx = TempIdx;
+                    nNormalTargetIdx = nTargetIdx;
                     sptCircle.sprite = lstSptNormals[nNormalTargetIdx];
 
                     isBoss = false;

@@ -29,7 +29,7 @@ namespace KnifeGo
         private void OnExplosion()
         {
             GameObject g = Instantiate(preExplosions[Random.Range(0, preExplosions.Count)],
-                new Vector3(0, 0, -1f), Quaternion.identity) as GameObject;
+                new Vector3(0, 0, -1f), Quaternion.identity);
             g.transform.parent = this.transform.parent;
             GameManager.Inst.PlaySndExplosion();
             gameObject.SetActive(false);

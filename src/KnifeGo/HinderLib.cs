@@ -6,7 +6,7 @@ namespace KnifeGo
     public class HinderLib : MonoBehaviour
     {
 
-        [TooltipAttribute("障碍预制件")]
+        [Tooltip("障碍预制件")]
         public List<HinderBase> lstPreHinder;  //各式各样的障碍
 
         private Dictionary<int, List<HinderBase>> dicHinderLib;
@@ -22,7 +22,7 @@ namespace KnifeGo
         public void InitMe()
         {
             dicHinderLib = new Dictionary<int, List<HinderBase>>();
-            lstPreHinder.ForEach(delegate (HinderBase item)
+            lstPreHinder.ForEach((item) =>
             {
                 dicHinderLib[item.nID] = new List<HinderBase>();
             });
@@ -61,7 +61,7 @@ namespace KnifeGo
                 HinderBase clsHinder = lstPreHinder.Find(item => item.nID.Equals(id));
                 if (clsHinder != null)
                 {
-                    GameObject g = Instantiate(clsHinder.gameObject, parent) as GameObject;
+                    GameObject g = Instantiate(clsHinder.gameObject, parent);
                     ret = g.GetComponent<HinderBase>();
                     g.SetActive(true);
                 }

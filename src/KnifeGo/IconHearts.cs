@@ -8,8 +8,6 @@ namespace KnifeGo{
 		int nMax;
 		int nCur;
 
-		public IconHearts() { }
-
 		public void SetHeart(int cv, int mv) {
 			bool playani = false;
 			if (nMax == mv && nCur != cv) {

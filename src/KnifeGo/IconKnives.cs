@@ -16,8 +16,6 @@ namespace KnifeGo {
 
 		List<int> lstActiveKnives;
 
-		public IconKnives() { }
-
 		void Awake() {
 		}
 
@@ -36,21 +34,21 @@ namespace KnifeGo {
 			lstActiveKnives.Clear();
 			for (int i = 0; i < lstIconKnives.Count; i++) { 
 				if(i < n) {
-					SetIconActive(i, IconKnives.IconState.Active);
+					SetIconActive(i, IconState.Active);
 					lstActiveKnives.Add(i);
 				} else {
-					SetIconActive(i, IconKnives.IconState.Disable);
+					SetIconActive(i, IconState.Disable);
 				}
 			}
 		}
 
-		void SetIconActive(int idx, IconKnives.IconState st) {
+		void SetIconActive(int idx, IconState st) {
 			switch (st) {
-				case IconKnives.IconState.Active:
+				case IconState.Active:
 					lstIconKnives[idx].color = iconActive;
 					lstIconKnives[idx].gameObject.SetActive(true);
 					break;
-				case IconKnives.IconState.DeActive:
+				case IconState.DeActive:
 					lstIconKnives[idx].color = iconDeactive;
 					lstIconKnives[idx].gameObject.SetActive(true);
 					break;
@@ -63,7 +61,7 @@ namespace KnifeGo {
 		public bool SubIconKnife() {
 			if (lstActiveKnives.Count > 0) {
 				int idx = lstActiveKnives[lstActiveKnives.Count - 1];
-				SetIconActive(idx, IconKnives.IconState.DeActive);
+				SetIconActive(idx, IconState.DeActive);
 				lstActiveKnives.RemoveAt(lstActiveKnives.Count - 1);
 				if (lstActiveKnives.Count == 0) {
 					return false;

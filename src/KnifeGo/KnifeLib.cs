@@ -6,7 +6,7 @@ namespace KnifeGo
     public class KnifeLib : MonoBehaviour
     {
 
-        [TooltipAttribute("飞刀预制件")]
+        [Tooltip("飞刀预制件")]
         public List<Knife> lstPreClsKnives;  //各式各样的飞刀
 
         //飞刀库
@@ -56,7 +56,7 @@ namespace KnifeGo
                 Knife clsKnife = lstPreClsKnives.Find(item => item.nID.Equals(id));
                 if (clsKnife != null)
                 {
-                    GameObject g = Instantiate(clsKnife.gameObject, parent) as GameObject;
+                    GameObject g = Instantiate(clsKnife.gameObject, parent);
                     ret = g.GetComponent<Knife>();
                     ret.nID = id;
                 }

@@ -34,7 +34,6 @@ namespace KnifeGo {
                 for (int i = 0; i < nMax; i++) {
                     GameObject go = GameObject.Instantiate<GameObject>(preKnife, transform);
                     Animator ani = go.GetComponent<Animator>();
-                    RectTransform rect = go.GetComponent<RectTransform>();
                     lstKnives.Add(ani);
                 }
                 for (int i = 0; i < nMax; i++) {

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace KnifeGo {
 	public class SkillBase : MonoBehaviour {
 		public int nID;
-		public SkillBase() { }
 
 		public virtual void InitMe() { }
 

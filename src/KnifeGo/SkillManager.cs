@@ -7,13 +7,13 @@ namespace KnifeGo {
 		public List<SkillBase> lstSkills;
 
 		public void InitMe() {
-			lstSkills.ForEach(delegate (SkillBase item) {
+			lstSkills.ForEach((item) => {
 				item.InitMe();
 			});
 		}
 
 		public void HideSkill() {
-			lstSkills.ForEach(delegate (SkillBase item) {
+			lstSkills.ForEach((item) => {
 				item.HideMe();
 			});
 		}
