@@ -227,7 +227,7 @@ public class UIManager : MonoBehaviour
 
     public void BgShake(bool big)
     {
-        lstGameBks.ForEach(delegate (BgBase item)
+        lstGameBks.ForEach((item) =>
         {
             if (item.gameObject.activeSelf)
             {

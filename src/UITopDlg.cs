@@ -6,11 +6,11 @@ public class UITopDlg : MonoBehaviour
     public Text txtComment;
     public GameObject objBtnGo, objBtns;
 
-    System.Action<int> actBallBk;
+    System.Action<int> actCallBack;
 
     public void ShowMe(int i, System.Action<int> cb)
     {
-        actBallBk = cb;
+        actCallBack = cb;
         DlgTxtData dtd = GameManager.Inst.clsDBTabs.lstDlgTxtData.Find(item => item.id.Equals(i));
         if (dtd != null)
         {
@@ -39,9 +39,9 @@ public class UITopDlg : MonoBehaviour
 
     public void OnClickOK(int sel)
     {
-        if(actBallBk != null)
+        if(actCallBack != null)
         {
-            actBallBk(sel);
+            actCallBack(sel);
         }
         HideMe();
     }

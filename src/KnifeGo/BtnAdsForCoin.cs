@@ -5,8 +5,6 @@ namespace KnifeGo {
 	public class BtnAdsForCoin : MonoBehaviour {
 		public Animator aniBtnAds;
 
-		public BtnAdsForCoin() { }
-
 		// Use this for initialization
 		void Start() {
 

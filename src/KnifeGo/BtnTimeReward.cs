@@ -11,8 +11,6 @@ namespace KnifeGo {
 
 		int nSec;
 
-		public BtnTimeReward() { }
-
 		public void InitMe(System.DateTime lasttime) {
 			System.DateTime now = System.DateTime.Now;
 			this.CancelInvoke();

@@ -38,11 +38,6 @@ namespace KnifeGo
         public string colorCommentNormal = "#DAC9A6FF";
         public string colorCommentDev = "#FF8080FF";
 
-        public DBTabs()
-        {
-
-        }
-
         public void LoadDBTab(Action<int, int, string> cb)
         {
             if (lstClassicBossIDs == null)
@@ -627,8 +622,8 @@ namespace KnifeGo
         {
             string retscript = string.Empty;
 
-            int forbignumzero = stage / 5;
-            int forbignumone = stage % 5;
+            int nRound = stage / 5;
+            int nStageInRound = stage % 5;
 
             if (dicStageRotates.ContainsKey(stage))
             {
@@ -665,61 +660,61 @@ namespace KnifeGo
             }
 
             // dicCircleRotates
-            int rsenum = forbignumone + forbignumzero;
-            if (rsenum >= dicCircleRotates.Count)
+            int nRotateDRate = nStageInRound + nRound;
+            if (nRotateDRate >= dicCircleRotates.Count)
             {
-                rsenum = dicCircleRotates.Count - 1;
+                nRotateDRate = dicCircleRotates.Count - 1;
             }
 
-            int ncenum = forbignumzero + 1;
-            if (ncenum > 6)
+            int nRotateCount = nRound + 1;
+            if (nRotateCount > 6)
             {
-                ncenum = 6;
+                nRotateCount = 6;
             }
-            if (ncenum > 3)
+            if (nRotateCount > 3)
             {
-                ncenum = UnityEngine.Random.Range(3, ncenum + 1);
+                nRotateCount = UnityEngine.Random.Range(3, nRotateCount + 1);
             }
 
-            for (int i = 0; i < ncenum; i++)
+            for (int i = 0; i < nRotateCount; i++)
             {
-                retscript += dicCircleRotates[rsenum][UnityEngine.Random.Range(0, dicCircleRotates[rsenum].Count)].rotate_script;
+                retscript += dicCircleRotates[nRotateDRate][UnityEngine.Random.Range(0, dicCircleRotates[nRotateDRate].Count)].rotate_script;
             }
 
             retscript += "r,0;";
             // dicCircleObjs
-            int ncnum = forbignumone + forbignumzero;
-            if (ncnum >= dicCircleObjs.Count)
+            int nObjDRate = nStageInRound + nRound;
+            if (nObjDRate >= dicCircleObjs.Count)
             {
-                ncnum = dicCircleObjs.Count - 1;
+                nObjDRate = dicCircleObjs.Count - 1;
             }
-            int isel = UnityEngine.Random.Range(0, dicCircleObjs[ncnum].Count);
-            retscript += dicCircleObjs[ncnum][isel].obj_script;
+            int nObjIdx = UnityEngine.Random.Range(0, dicCircleObjs[nObjDRate].Count);
+            retscript += dicCircleObjs[nObjDRate][nObjIdx].obj_script;
 
-            int bossknife = forbignumzero + 10;
+            int bossknife = nRound + 10;
             if (bossknife > 16)
             {
                 bossknife = 16;
             }
 
-            int cchighnum = bossknife - dicCircleObjs[ncnum][isel].knife_count;
-            int cclownum = cchighnum - 1;
-            if (cclownum < 0)
+            int nCircleHPHigh = bossknife - dicCircleObjs[nObjDRate][nObjIdx].knife_count;
+            int nCircleHPLow = nCircleHPHigh - 1;
+            if (nCircleHPLow < 0)
             {
-                cclownum = 0;
+                nCircleHPLow = 0;
             }
 
-            int ncothernum = UnityEngine.Random.Range(cclownum, cchighnum + 2);
-            if (ncothernum < dicCircleObjs[ncnum][isel].tomato_count)
+            int nCircleHP = UnityEngine.Random.Range(nCircleHPLow, nCircleHPHigh + 2);
+            if (nCircleHP < dicCircleObjs[nObjDRate][nObjIdx].tomato_count)
             {
-                ncothernum = dicCircleObjs[ncnum][isel].tomato_count;
+                nCircleHP = dicCircleObjs[nObjDRate][nObjIdx].tomato_count;
             }
-            if (ncothernum < 1)
+            if (nCircleHP < 1)
             {
-                ncothernum = 1;
+                nCircleHP = 1;
             }
       
-            retscript += "cc," + ncothernum.ToString();
+            retscript += "cc," + nCircleHP.ToString();
             return retscript;
         }
        

@@ -11,8 +11,6 @@ namespace KnifeGo {
 		public Color cItemColor, cItemLightColor;
 		public Image imgLeftBk, imgRightBk;
 
-		public DailyReward_Item() { }
-
 		public void SetItemState(int st, Sprite tick, Sprite clock) {
 			nState = st;
 			switch (nState) { 

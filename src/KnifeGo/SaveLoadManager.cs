@@ -479,9 +479,9 @@ namespace KnifeGo
 					item =>
 						{
 							if(item.id >= 27 && item.id <= 35){
-								clsSaveData.dicPlayerKnives[item.id] = Mathf.Abs(15);
+								clsSaveData.dicPlayerKnives[item.id] = 15;
 							}else if(item.id != 13 ){
-								clsSaveData.dicPlayerKnives[item.id] = Mathf.Abs(1);
+								clsSaveData.dicPlayerKnives[item.id] = 1;
 							}
 						}
 				

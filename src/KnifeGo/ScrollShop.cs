@@ -89,7 +89,7 @@ namespace KnifeGo {
             // Add Datas
             switch (idx) {
                 case 0:
-                    int cnt = 0;
+                    int nTomatoOwned = 0;
                     lstKnivesData.ForEach(item => {
                         if (item.cost != -1) {
                             ShopTomatoRowData data = new ShopTomatoRowData();
@@ -99,7 +99,7 @@ namespace KnifeGo {
 
                             if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.ContainsKey(item.id)) {
                                 data.nNeedTomato = 0;
-                                cnt++;
+                                nTomatoOwned++;
                             }
                             else {
                                 data.nNeedTomato = item.cost;
@@ -111,11 +111,11 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cnt, _data.Count, "Knives Unlocked");
+                    UpdatePageProgress(nTomatoOwned, _data.Count, "Knives Unlocked");
                     break;
 
                 case 1:
-                    int cmc = 0;
+                    int nChallengesOwned = 0;
                     lstKnivesData.ForEach(item => {
                         if (item.cost != -1) {
                             ShopChallengesRowData data = new ShopChallengesRowData();
@@ -127,7 +127,7 @@ namespace KnifeGo {
                                 data.sComment = GameManager.Inst.clsDBTabs.GetKnifeInfo(item.id, GameManager.Inst.clsSaveLoadManager.clsSaveData.nLanguageSel);
                                 data.sptBoss = null;
                                 data.isDev = false;
-                                cmc++;
+                                nChallengesOwned++;
                             }
                             else if(item.cost == -2) {
                                 data.sComment = GameManager.Inst.clsDBTabs.GetKnifeInfo(item.id, GameManager.Inst.clsSaveLoadManager.clsSaveData.nLanguageSel);
@@ -146,11 +146,11 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmc, _data.Count, "Knives Unlocked");
+                    UpdatePageProgress(nChallengesOwned, _data.Count, "Knives Unlocked");
                     break;
 
                 case 3:
-                    int cma = 0;
+                    int nAdOwned = 0;
                     lstKnivesData.ForEach(item => {
                         if (item.cost != -1) {
                             ShopADRowData data = new ShopADRowData();
@@ -159,13 +159,13 @@ namespace KnifeGo {
                             data.sComment = GameManager.Inst.clsDBTabs.GetKnifeInfo(item.id, GameManager.Inst.clsSaveLoadManager.clsSaveData.nLanguageSel);
 
                             if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.ContainsKey(item.id)) {
-                                int adn = item.cost - GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives[item.id];
-                                if (adn > 0) {
-                                    data.nNeedAD = adn;
+                                int nAdsLeft = item.cost - GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives[item.id];
+                                if (nAdsLeft > 0) {
+                                    data.nNeedAD = nAdsLeft;
                                 }
                                 else {
                                     data.nNeedAD = -1;
-                                    cma++;
+                                    nAdOwned++;
                                 }
                             }
                             else {
@@ -178,11 +178,11 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cma, _data.Count, "Knives Unlocked");
+                    UpdatePageProgress(nAdOwned, _data.Count, "Knives Unlocked");
                     break;
 
                 case 4:
-                    int cmb = 0;
+                    int nBuyOwned = 0;
                     lstKnivesData.ForEach(item => {
                         if (item.cost != -1) {
                             ShopBuyRowData data = new ShopBuyRowData();
@@ -191,7 +191,7 @@ namespace KnifeGo {
                             data.sComment = GameManager.Inst.clsDBTabs.GetKnifeInfo(item.id, GameManager.Inst.clsSaveLoadManager.clsSaveData.nLanguageSel);
                             if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.ContainsKey(item.id)) {
                                 data.nMoney = 0;
-                                cmb++;
+                                nBuyOwned++;
                             }
                             else {
                                 data.nMoney = item.cost;
@@ -202,11 +202,11 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmb, _data.Count, "Knives Acquired");
+                    UpdatePageProgress(nBuyOwned, _data.Count, "Knives Acquired");
                     break;
 
                 default:
-                    int cmd = 0;
+                    int nLevelOwned = 0;
                     lstKnivesData.ForEach(item => {
                         if (item.cost != -1) {
                             ShopLevelRowData data = new ShopLevelRowData();
@@ -215,7 +215,7 @@ namespace KnifeGo {
                             data.sComment = GameManager.Inst.clsDBTabs.GetKnifeInfo(item.id, GameManager.Inst.clsSaveLoadManager.clsSaveData.nLanguageSel);
                             if (GameManager.Inst.clsSaveLoadManager.clsSaveData.dicPlayerKnives.ContainsKey(item.id)) {
                                 data.nNeedLevelID = -1;
-                                cmd++;
+                                nLevelOwned++;
                             }
                             else {
                                 data.nNeedLevelID = item.cost;
@@ -226,7 +226,7 @@ namespace KnifeGo {
                         }
                     });
 
-                    UpdatePageProgress(cmd, _data.Count, "Stages Cleared");
+                    UpdatePageProgress(nLevelOwned, _data.Count, "Stages Cleared");
                     break;
             }
 

@@ -53,7 +53,7 @@ namespace KnifeGo
                 StopAllCoroutines();
                 StartCoroutine(
                     ZoomTo(transform.localScale, Vector3.zero, 0.5f,
-                    delegate
+                    () =>
                     {
                         gameObject.SetActive(false);
                     })
@@ -76,7 +76,7 @@ namespace KnifeGo
             StopAllCoroutines();
             StartCoroutine(
                     ZoomTo(transform.localScale, v3SrcScale * 15f, 1.5f,
-                    delegate
+                    () =>
                     {
                         gameObject.SetActive(false);
                         cb();

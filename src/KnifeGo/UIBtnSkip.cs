@@ -22,7 +22,7 @@ namespace KnifeGo
         int nSec;
 
         int nSkipStage;
-        DateTime dtLaskSkipTime;
+        DateTime dtLastSkipTime;
 
         int nBossID;
         int nMaxStage;
@@ -42,7 +42,7 @@ namespace KnifeGo
             }
 
             nSkipStage = skipcnt;
-            dtLaskSkipTime = lastclicktime;
+            dtLastSkipTime = lastclicktime;
             nBossID = bossid;
             nMaxStage = maxstage;
 
@@ -58,7 +58,7 @@ namespace KnifeGo
                 txtADS.gameObject.SetActive(true);
                 txtPrice.gameObject.SetActive(false);
                 txtCDTimes.gameObject.SetActive(true);
-                nSec = nCDSec - (int)(DateTime.Now.Subtract(dtLaskSkipTime).TotalSeconds);
+                nSec = nCDSec - (int)(DateTime.Now.Subtract(dtLastSkipTime).TotalSeconds);
                 InvokeRepeating("UpdateTime", 0, 1);
                 nPrice = 0;
             }
@@ -68,12 +68,12 @@ namespace KnifeGo
                 nPrice = nBasePrice + nStepPrice * nSkipStage;
                 txtPrice.text = nPrice.ToString();
                 txtPrice.gameObject.SetActive(true);
-                nSec = nCDSec - (int)(DateTime.Now.Subtract(dtLaskSkipTime).TotalSeconds);
+                nSec = nCDSec - (int)(DateTime.Now.Subtract(dtLastSkipTime).TotalSeconds);
                 InvokeRepeating("UpdateTime", 0, 1); // 每秒刷新一次時間
                 txtCDTimes.gameObject.SetActive(true);
             }
 
-            float f = (float)nSec / (float)nCDSec;
+            float f = (float)nSec / nCDSec;
             clsSpinPortal.ShowMe(f);
 
             GameManager.Inst.PlaySnd(40);
@@ -127,9 +127,9 @@ namespace KnifeGo
 
         public void ShowMe()
         {
-            ShowMe(nSkipStage, dtLaskSkipTime, nBossID, nMaxStage);
-            if ((DateTime.Now - dtLaskSkipTime).TotalSeconds > nCDSec) return;
-            float f = (float)nSec / (float)nCDSec;
+            ShowMe(nSkipStage, dtLastSkipTime, nBossID, nMaxStage);
+            if ((DateTime.Now - dtLastSkipTime).TotalSeconds > nCDSec) return;
+            float f = (float)nSec / nCDSec;
             clsSpinPortal.ShowMe(f);
         }
 
@@ -147,7 +147,7 @@ namespace KnifeGo
 
             txtCDTimes.text = string.Format("{0:D2}:{1:D2}", (nSec % 3600) / 60, nSec % 60);
 
-            float f = (float)nSec / (float)nCDSec;
+            float f = (float)nSec / nCDSec;
             clsSpinPortal.UpdateMe(f);
 
             nSec--;

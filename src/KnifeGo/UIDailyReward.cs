@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KnifeGo;
 using UnityEngine.UI;
 
 namespace KnifeGo {
@@ -12,13 +11,10 @@ namespace KnifeGo {
 		public Button btnAds;
 		public GameObject objAdsWait;
 
-		public UIDailyReward() { }
-
 		bool IsNewDay(System.DateTime last) {
 			System.DateTime now = System.DateTime.Now;
 			if (now > last) {
-				System.DateTime tmp = last.Date;
-				if (!tmp.Equals(System.DateTime.Now.Date)) {
+				if (!last.Date.Equals(System.DateTime.Now.Date)) {
 					return true;
 				}
 			}
@@ -32,7 +28,6 @@ namespace KnifeGo {
 				string[] vals = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["DailyReward"].Split(',');
 				System.DateTime.TryParse(vals[0], out System.DateTime lastdt);
 				nIdx = int.Parse(vals[1]);
-				float count = (float)System.DateTime.Now.Subtract(lastdt).TotalMinutes;
 				if (IsNewDay(lastdt)) {
 					if (GameManager.Inst.clsSaveLoadManager.clsSaveData.bNewPlayer && nIdx == 0) {
 						GameManager.Inst.ShowDailyRewardForNewPlayer(120.0f);
@@ -81,7 +76,7 @@ namespace KnifeGo {
 		}
 
 		void HideMe() {
-			lstItems.ForEach(delegate (DailyReward_Item item) {
+			lstItems.ForEach((item) => {
 				item.AniStop();
 			});
 			this.CancelInvoke();
@@ -104,7 +99,7 @@ namespace KnifeGo {
 		public void OnClaimAdsClick() {
 			if (!bClaimed) {
 				bClaimed = true;
-				SDKMgr.Inst.ShowVideoFromDailyReward(delegate (bool ret) {
+				SDKMgr.Inst.ShowVideoFromDailyReward((ret) => {
 					if (ret) {
 						this.CancelInvoke();
 						this.Invoke("DoRewardCoins", 0.3f);

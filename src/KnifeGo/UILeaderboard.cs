@@ -152,16 +152,16 @@ namespace KnifeGo
 
         public void OnUpdateMaxStage()
         {
-            int hs = GameManager.Inst.clsSaveLoadManager.clsSaveData.nMaxStage;
-            hs = (hs > 300) ? 1 : hs;
-            PostScoreOnLeaderBoard(hs, "MaxStage");
+            int maxstage = GameManager.Inst.clsSaveLoadManager.clsSaveData.nMaxStage;
+            maxstage = (maxstage > 300) ? 1 : maxstage;
+            PostScoreOnLeaderBoard(maxstage, "MaxStage");
         }
 
         public void OnUpdateBossChallenge()
         {
-            int hs = GameManager.Inst.clsSaveLoadManager.GetChallengeBossVal();
-            hs = (hs > 45) ? 11: hs;
-            PostScoreOnLeaderBoard(hs, "BossChallenge");
+            int challengebossval = GameManager.Inst.clsSaveLoadManager.GetChallengeBossVal();
+            challengebossval = (challengebossval > 45) ? 11 : challengebossval;
+            PostScoreOnLeaderBoard(challengebossval, "BossChallenge");
         }
 
         private void OnShowLeaderboard()

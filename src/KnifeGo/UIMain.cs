@@ -268,15 +268,15 @@ namespace KnifeGo
             {
                 string[] splitStr = GameManager.Inst.clsSaveLoadManager.clsSaveData.dicMisc["ClassicSkipData"].Split(',');
 
-                int id = int.Parse(splitStr[0]);
+                int skipcnt = int.Parse(splitStr[0]);
                 System.DateTime.TryParse(splitStr[1], out System.DateTime dt);
 
-                int price = int.Parse(splitStr[2]);
+                int bossid = int.Parse(splitStr[2]);
                 int stage = int.Parse(splitStr[3]);
 
                 if (stage > GameManager.Inst.nClassicSkipMinStage)
                 {
-                    clsBtnSkip.ShowMe(id, dt, price, stage);
+                    clsBtnSkip.ShowMe(skipcnt, dt, bossid, stage);
                 }
             }
         }

@@ -290,7 +290,7 @@ namespace KnifeGo
             }
         }
 
-        public Boolean IsUIShow(AniUI.AniUITag tag)
+        public bool IsUIShow(AniUI.AniUITag tag)
         {
             // Returns true only when a panel with this tag exists and is active; the first match
             // decides.

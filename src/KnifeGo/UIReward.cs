@@ -61,7 +61,7 @@ namespace KnifeGo
         /// Chooses whether wins and losses are reported through the Big or the Small analytics
         /// calls; InitMe sets it from its first argument, where 0 means Small.
         /// </summary>
-        private Boolean bBig;
+        private bool bBig;
         public Image imgTake3Bk;
         public Text txtTake3;
         public GameObject objTake3Wait;

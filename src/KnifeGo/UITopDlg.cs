@@ -13,12 +13,12 @@ namespace KnifeGo
         public Text txtComment;
         public GameObject objBtnGo;
         public GameObject objBtns;
-        private Action<int> actBallBk;
+        private Action<int> actCallBack;
 
         public void ShowMe(int i, Action<int> cb)
         {
             // Only one callback is held; a new ShowMe replaces any earlier one.
-            actBallBk = cb;
+            actCallBack = cb;
             var lst = GameManager.Inst.clsDBTabs.lstDlgTxtData;
             var data = lst.Find(item => item.id.Equals(i));
             if(data!=null)
@@ -52,9 +52,9 @@ namespace KnifeGo
 
         public void OnClickOK(int sel)
         {
-            if(actBallBk!=null)
+            if(actCallBack!=null)
             {
-                actBallBk(sel);
+                actCallBack(sel);
             }
             HideMe();
         }

@@ -230,7 +230,7 @@ namespace KnifeGo.Tests
         public void TheScrollerDemoButtonsLoadTheirScenes()
         {
             var go = new GameObject("Demo");
-            go.AddComponent<EnhancedScollerDemos.MainMenu.MainMenu>().SceneButton_OnClick("CellEvents");
+            go.AddComponent<EnhancedScrollerDemos.MainMenu.MainMenu>().SceneButton_OnClick("CellEvents");
             go.AddComponent<EnhancedScrollerDemos.MainMenu.ReturnToMainMenu>().ReturnToMainMenuButton_OnClick();
             Assert.Equal(new[] { "CellEvents", "MainMenu" }, SceneManager.Loaded.TakeLast(2));
         }

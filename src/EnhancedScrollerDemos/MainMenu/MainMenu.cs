@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-namespace EnhancedScollerDemos.MainMenu
+namespace EnhancedScrollerDemos.MainMenu
 {
     public class MainMenu : MonoBehaviour
     {
