@@ -60,8 +60,7 @@ namespace KnifeGo
 
 		public bool IsRVLoaded()
 		{
-			bool rResult = Advertisement.IsReady(VideoID);
-			return rResult;
+			return Advertisement.IsReady(VideoID);
 		}
 
 		public void ShowRewardBasedVideo(Action<bool> cb)

@@ -196,63 +196,63 @@ namespace KnifeGo
                 return;
             }
 
-            int audlist = clsMyAudience.GetLoadedInterIdx();
-            int admoblist = clsMyAdmob.GetLoadedInterIdx();
-            if (audlist == -1 && admoblist == -1)
+            int audidx = clsMyAudience.GetLoadedInterIdx();
+            int admobidx = clsMyAdmob.GetLoadedInterIdx();
+            if (audidx == -1 && admobidx == -1)
             {
                 return;
             }
             dtIntCDTime = DateTime.Now;
             if (isOverTime)
             {
-                if (admoblist == 0)
+                if (admobidx == 0)
                 {
                     ShowAdmobInterstitial(0);
                 }
-                else if (admoblist == 1)
+                else if (admobidx == 1)
                 {
                     ShowAdmobInterstitial(1);
                 }
-                else if (admoblist == 2)
+                else if (admobidx == 2)
                 {
                     ShowAdmobInterstitial(2);
                 }
-                else if (audlist == 0)
+                else if (audidx == 0)
                 {
                     ShowAudienceInterstitial(0);
                 }
-                else if (audlist == 1)
+                else if (audidx == 1)
                 {
                     ShowAudienceInterstitial(1);
                 }
-                else if (audlist == 2)
+                else if (audidx == 2)
                 {
                     ShowAudienceInterstitial(2);
                 }
             }
             else
             {
-                if (audlist == 0)
+                if (audidx == 0)
                 {
                     ShowAudienceInterstitial(0);
                 }
-                else if (admoblist == 0)
+                else if (admobidx == 0)
                 {
                     ShowAdmobInterstitial(0);
                 }
-                else if (audlist == 1)
+                else if (audidx == 1)
                 {
                     ShowAudienceInterstitial(1);
                 }
-                else if (admoblist == 1)
+                else if (admobidx == 1)
                 {
                     ShowAdmobInterstitial(1);
                 }
-                else if (audlist == 2)
+                else if (audidx == 2)
                 {
                     ShowAudienceInterstitial(2);
                 }
-                else if (admoblist == 2)
+                else if (admobidx == 2)
                 {
                     ShowAdmobInterstitial(2);
                 }
@@ -751,7 +751,7 @@ namespace KnifeGo
             {
                 if (MsgOutTxt.text.Length > 2000)
                 {
-                    MsgOutTxt.text = ss; ;
+                    MsgOutTxt.text = ss;
                 }
                 else
                 {
